@@ -351,7 +351,8 @@ namespace SoltaLio
             if (debugForm != null && !debugForm.IsDisposed)
             {
                 string timestamp = DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss");
-                if (debugForm.InvokeRequired)
+                // A closed console has no window handle; then nothing is appended.
+                if (debugForm.IsHandleCreated && debugForm.InvokeRequired)
                 {
                     debugForm.AppendText("\n" + timestamp + " [] " + message);
                 }

@@ -49,7 +49,7 @@ namespace SoltaLio
         private System.ServiceModel.NetNamedPipeBinding binding;
 
         // Attribute to create LaunchEPC Controller Object
-        private SoltaLio.MonitorLaunchEPC.LaunchEPCController launchEPCController;
+        private global::SoltaLio.MonitorLaunchEPC.LaunchEPCController launchEPCController;
 
         // Attribute to form a Dictionary with threads corresponding to each OEM.
         private Dictionary<string, Thread> threadPool = new Dictionary<string, Thread>();
@@ -379,7 +379,7 @@ namespace SoltaLio
 
                 binding = new NetNamedPipeBinding(NetNamedPipeSecurityMode.None); // create named pipe with security mode None
 
-                WrapperHost.AddServiceEndpoint(typeof(SoltaLio.MonitorLaunchEPC.LaunchEPCInterface), binding, LAUNCHEPCADDRESS + "/" + oemId);  // endpoint for Launch EPC server
+                WrapperHost.AddServiceEndpoint(typeof(global::SoltaLio.MonitorLaunchEPC.LaunchEPCInterface), binding, LAUNCHEPCADDRESS + "/" + oemId);  // endpoint for Launch EPC server
 
                 WrapperHost.Open();
 

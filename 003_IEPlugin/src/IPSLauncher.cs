@@ -25,7 +25,7 @@ namespace IEPlugin
 
         #region Events
 
-        [ComVisible(false)]
+        [method: ComVisible(false)]
         public event ExtensionEventHandler responseEvent;
 
         [ComVisible(false)]

@@ -74,7 +74,7 @@ namespace SoltaLio.ActiveXLicensing
                 String machineDescription = null;
 			try
 			{
-				machineDescription = Dns.GetHostEntry("").HostName;
+				machineDescription = Dns.GetHostEntry(Dns.GetHostName()).HostName;
 				IPAddress resolvedIPAddress = null;
 				
 				// If the name cannot be resolved to an address, the description stays the bare

@@ -1,12 +1,13 @@
 /*
  * Wraps the COM launch registry. Each public method checks its arguments for null, creates a new
- * registry object from its CLSID, makes one registry call and maps any failure. A COMException is
+ * registry object by its ProgId, makes one registry call and maps any failure. A COMException is
  * logged and rethrown as it is, while any other exception is replaced by a LaunchEPCRegException
  * that carries only the message, so callers face two exception types. The protected
  * velnoTix field is overwritten on every call and holds the last object created; no other
  * state links one call to the next.
  */
 using log4net;
+using Microsoft.VisualBasic;
 using System;
 using System.Reflection;
 using System.Runtime.InteropServices;
@@ -48,8 +49,7 @@ namespace SoltaLio.LaunchEpc
             }
             try
             {
-                //Longhand couldn't be used to get the COM interop working so used shorthand equivalent instead
-                velnoTix =(VelnoTix.CCoVelnoTix)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("EAEC787A-3A45-4A16-8A64-85BA3AA6193E")));
+                velnoTix =(VelnoTix.CCoVelnoTix)Interaction.CreateObject(SoltaLioConstants.LAUNCH_EPC_COM_CLASS);
                 parameter = velnoTix.GetParameter(oemId, parameterName);
                 // An empty string from the registry is treated like null, so callers get null both
                 // for an unset parameter and for an empty one.
@@ -83,8 +83,7 @@ namespace SoltaLio.LaunchEpc
             string version = null;
             try
             {                    
-                //Longhand couldn't be used to get the COM interop working so used shorthand equivalent instead
-                velnoTix = (VelnoTix.CCoVelnoTix)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("EAEC787A-3A45-4A16-8A64-85BA3AA6193E")));
+                velnoTix = (VelnoTix.CCoVelnoTix)Interaction.CreateObject(SoltaLioConstants.LAUNCH_EPC_COM_CLASS);
                 // Removes every NUL character the registry leaves in the string, so '1.2\0\0'
                 // becomes '1.2'. A null version throws here and surfaces as LaunchEPCRegException.
                 version = (velnoTix.GetVersion()).Replace("\0", String.Empty);
@@ -119,8 +118,7 @@ namespace SoltaLio.LaunchEpc
             {
                 try
                 {                    
-                    //Longhand couldn't be used to get the COM interop working so used shorthand equivalent instead
-                    velnoTix = (VelnoTix.CCoVelnoTix)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("EAEC787A-3A45-4A16-8A64-85BA3AA6193E")));
+                    velnoTix = (VelnoTix.CCoVelnoTix)Interaction.CreateObject(SoltaLioConstants.LAUNCH_EPC_COM_CLASS);
                     isOemRegistered = velnoTix.IsOemRegistered(oemId);
                 }
                 catch (COMException ex)
@@ -159,8 +157,7 @@ namespace SoltaLio.LaunchEpc
             {
                 try
                 {
-                    //Longhand couldn't be used to get the COM interop working so used shorthand equivalent instead
-                    velnoTix = (VelnoTix.CCoVelnoTix)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("EAEC787A-3A45-4A16-8A64-85BA3AA6193E")));
+                    velnoTix = (VelnoTix.CCoVelnoTix)Interaction.CreateObject(SoltaLioConstants.LAUNCH_EPC_COM_CLASS);
                     velnoTix.RegisterOem(oemId, launchHandler);
                 }
                 catch (COMException ex)
@@ -202,8 +199,7 @@ namespace SoltaLio.LaunchEpc
 
             try
             {
-                //Longhand couldn't be used to get the COM interop working so used shorthand equivalent instead
-                velnoTix = (VelnoTix.CCoVelnoTix)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("EAEC787A-3A45-4A16-8A64-85BA3AA6193E")));
+                velnoTix = (VelnoTix.CCoVelnoTix)Interaction.CreateObject(SoltaLioConstants.LAUNCH_EPC_COM_CLASS);
                 velnoTix.SetParameter(oemId, parameterName, parameterValue);
             }
             catch(COMException ex)
@@ -232,8 +228,7 @@ namespace SoltaLio.LaunchEpc
             }
             try
             {
-                //Longhand couldn't be used to get the COM interop working so used shorthand equivalent instead
-                velnoTix = (VelnoTix.CCoVelnoTix)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("EAEC787A-3A45-4A16-8A64-85BA3AA6193E")));
+                velnoTix = (VelnoTix.CCoVelnoTix)Interaction.CreateObject(SoltaLioConstants.LAUNCH_EPC_COM_CLASS);
                 velnoTix.UnRegisterOem(oemId);
             }
             catch (COMException ex)

@@ -363,9 +363,9 @@ namespace SoltaLio.PartsWriterUtility
                 // survives only as the first element. An empty input array produces no factor at
                 // all. Example: ["A:1","B:2"] with repFactor 3 gives entries A,
                 // BODY_REPETITION_FACTOR and B.
-                if (!specialTokenMap.ContainsKey(SoltaLio.PartsWriterUtility.Constants.BODY_REPETITION_FACTOR))
+                if (!specialTokenMap.ContainsKey(global::SoltaLio.PartsWriterUtility.Constants.BODY_REPETITION_FACTOR))
                 {
-                    specialTokenMap.Add(SoltaLio.PartsWriterUtility.Constants.BODY_REPETITION_FACTOR,
+                    specialTokenMap.Add(global::SoltaLio.PartsWriterUtility.Constants.BODY_REPETITION_FACTOR,
                             repFactor.ToString());
                 }
             }

@@ -17,7 +17,6 @@ namespace SoltaLio.PartsWriterUtility
 {
     public class FileFormatUtilityController
     {
-        private PIA4FormatConfigurationWindow fileFormatterUI = null;
         static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
         public string setupFileFormat(string filePath, string fileName, string formatName, string formatTemplateString)
@@ -30,7 +29,7 @@ namespace SoltaLio.PartsWriterUtility
             // the window closes.
             Thread oThread = new Thread(new ThreadStart(delegate ()
             {
-                fileFormatterUI = new PIA4FormatConfigurationWindow(fileWriterRequest, new string[] { });
+                PIA4FormatConfigurationWindow fileFormatterUI = new PIA4FormatConfigurationWindow(fileWriterRequest, new string[] { });
                 fileFormatterUI.Closed += (sender, e) =>
                     {
                         fileFormatterUI.Dispatcher.InvokeShutdown();

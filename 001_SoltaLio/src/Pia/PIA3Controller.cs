@@ -1,6 +1,6 @@
 /*
  * Wraps one COM instance of the parts-catalogue integration component and forwards each public
- * call to it. Every method first creates that instance from a fixed class ID if it does not exist
+ * call to it. Every method first creates that instance by its ProgId if it does not exist
  * yet, so any method can be called first and all later calls on this controller reuse the same
  * object. Methods check their inputs for null, pass them on, and return the component's result.
  * initializeSessionEX and processParts build their session key the same way, so both reach the
@@ -10,8 +10,8 @@
 using System;
 using System.Reflection;
 using log4net;
+using Microsoft.VisualBasic;
 using PQIntegrationAssistant3;
-using IPS.Securities;
 using System.Runtime.InteropServices;
 
 
@@ -58,13 +58,10 @@ namespace SoltaLio.Pia
                 // on null input still leaves a live instance behind for later calls.
                 if (pia == null)
                 {
-                    //Creating PIA CLSID type using classid string.
-                    Type pqPIAType = Type.GetTypeFromCLSID(new Guid("30DF5584-7478-4999-9814-15AE995DA933"));
-
-                    // GetTypeFromCLSID returns a type even for an unregistered class ID.
-                    // Activator.CreateInstance then fails with a COMException, which the first
-                    // catch logs and rethrows as it is.
-                    pia = (PQPIA)Activator.CreateInstance(pqPIAType);
+                    //Creating PIA by its ProgId.
+                    // For an unregistered ProgId CreateObject throws an Exception, which the
+                    // second catch turns into a PIAActivexException.
+                    pia = (PQPIA)Interaction.CreateObject(SoltaLioConstants.PIA_COM_CLASS);
                 }
 
                 // The checks run in parameter order, so only the first null argument is reported.
@@ -132,10 +129,8 @@ namespace SoltaLio.Pia
             {
                 if (pia == null)
                 {
-                    //Creating PIA CLSID type using classid string.
-                    Type pqPIAType = Type.GetTypeFromCLSID(new Guid("30DF5584-7478-4999-9814-15AE995DA933"));
-
-                    pia = (PQPIA)Activator.CreateInstance(pqPIAType);
+                    //Creating PIA by its ProgId.
+                    pia = (PQPIA)Interaction.CreateObject(SoltaLioConstants.PIA_COM_CLASS);
                 }
 
                 if (cultureCode == null)
@@ -177,10 +172,8 @@ namespace SoltaLio.Pia
             {
                 if (pia == null)
                 {
-                    //Creating PIA CLSID type using classid string.
-                    Type pqPIAType = Type.GetTypeFromCLSID(new Guid("30DF5584-7478-4999-9814-15AE995DA933"));
-
-                    pia = (PQPIA)Activator.CreateInstance(pqPIAType);
+                    //Creating PIA by its ProgId.
+                    pia = (PQPIA)Interaction.CreateObject(SoltaLioConstants.PIA_COM_CLASS);
 
                 }
 
@@ -217,10 +210,8 @@ namespace SoltaLio.Pia
             {
                 if (pia == null)
                 {
-                    //Creating PIA CLSID type using classid string.
-                    Type pqPIAType = Type.GetTypeFromCLSID(new Guid("30DF5584-7478-4999-9814-15AE995DA933"));
-
-                    pia = (PQPIA)Activator.CreateInstance(pqPIAType);
+                    //Creating PIA by its ProgId.
+                    pia = (PQPIA)Interaction.CreateObject(SoltaLioConstants.PIA_COM_CLASS);
                 }
                 // No input is needed here. The value read is whatever the single shared instance
                 // reports, including a change made earlier through changeLanguage on this
@@ -255,10 +246,8 @@ namespace SoltaLio.Pia
 
                 if (pia == null)
                 {
-                    //Creating PIA CLSID type using classid string.
-                    Type pqPIAType = Type.GetTypeFromCLSID(new Guid("30DF5584-7478-4999-9814-15AE995DA933"));
-
-                    pia = (PQPIA)Activator.CreateInstance(pqPIAType);
+                    //Creating PIA by its ProgId.
+                    pia = (PQPIA)Interaction.CreateObject(SoltaLioConstants.PIA_COM_CLASS);
                 }
 
                 // The session data is passed through unchanged. The same shared instance serves
@@ -298,10 +287,8 @@ namespace SoltaLio.Pia
             {
                 if (pia == null)
                 {
-                    //Creating PIA CLSID type using classid string.
-                    Type pqPIAType = Type.GetTypeFromCLSID(new Guid("30DF5584-7478-4999-9814-15AE995DA933"));
-
-                    pia = (PQPIA)Activator.CreateInstance(pqPIAType);
+                    //Creating PIA by its ProgId.
+                    pia = (PQPIA)Interaction.CreateObject(SoltaLioConstants.PIA_COM_CLASS);
                 }
 
                 if (clientID == null)
@@ -372,10 +359,8 @@ namespace SoltaLio.Pia
             {
                 if (pia == null)
                 {
-                    //Creating PIA CLSID type using classid string.
-                    Type pqPIAType = Type.GetTypeFromCLSID(new Guid("30DF5584-7478-4999-9814-15AE995DA933"));
-
-                    pia = (PQPIA)Activator.CreateInstance(pqPIAType);
+                    //Creating PIA by its ProgId.
+                    pia = (PQPIA)Interaction.CreateObject(SoltaLioConstants.PIA_COM_CLASS);
                 }
 
                 if (clientId == null)
@@ -429,10 +414,8 @@ namespace SoltaLio.Pia
             {
                 if (pia == null)
                 {
-                    //Creating PIA CLSID type using classid string.
-                    Type pqPIAType = Type.GetTypeFromCLSID(new Guid("30DF5584-7478-4999-9814-15AE995DA933"));
-
-                    pia = (PQPIA)Activator.CreateInstance(pqPIAType);
+                    //Creating PIA by its ProgId.
+                    pia = (PQPIA)Interaction.CreateObject(SoltaLioConstants.PIA_COM_CLASS);
                 }
 
                 // Only clientID is checked in this method; sessionName, sessionDataXML and
@@ -467,6 +450,18 @@ namespace SoltaLio.Pia
             // The value returned is the one left in sessionName after the ref call: the caller's
             // name if the component did not change it, otherwise the component's value.
             return sessionName;
+        }
+
+        /// <summary>
+        /// Send pre-configured part formats. The PIA3 component has no such function, so this
+        /// always throws a PIAActivexException.
+        /// </summary>
+        /// <param name="arrayPartFormats">Array Part Formats</param>
+        public void sendPreConfigPartFormats(string[] arrayPartFormats)
+        {
+            log.Debug("PIA3Controller :: sendPreConfigPartFormats() :: Started sending pre-configured part formats");
+            log.Error("PIA3Controller :: sendPreConfigPartFormats() :: Exception occured, not supported by PIA3");
+            throw new PIAActivexException("sendPreConfigPartFormats is not supported by PIA3");
         }
 
     }

@@ -13,14 +13,12 @@ using System.Xml;
 using System.Xml.Serialization;
 
 
-using SoltaLio.Utility;
 using SoltaLio.Domain;
 using System.Threading;
 using System.Windows.Threading;
 using Pia;
 using log4net;
 using System.Globalization;
-using Utilities;
 
 namespace SoltaLio.Pia
 {

@@ -4,7 +4,6 @@
  * failure, usually after showing a message box from the string resources. A result of true means
  * every check passed.
  */
-using SoltaLio.Utility;
 using Pia;
 using System;
 using System.Resources;

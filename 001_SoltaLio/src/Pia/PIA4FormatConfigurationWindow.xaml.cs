@@ -721,7 +721,7 @@ namespace SoltaLio.Pia
             if (beanOut != null)
             {
                 // Call file formatter utility
-                SoltaLio.PartsWriterUtility.FileFormatter formatter = new SoltaLio.PartsWriterUtility.FileFormatter();
+                global::SoltaLio.PartsWriterUtility.FileFormatter formatter = new global::SoltaLio.PartsWriterUtility.FileFormatter();
 
                 // The sample input holds three parts. Their numbers are 12341, 12342 and 12343
                 // ("1234" followed by the loop index), their quantities 1 to 3, and their

@@ -219,7 +219,7 @@ namespace SoltaLio.WebServiceRequestor
             while (shouldRetry)
             {
                 // read saved credentials
-                credentials = SoltaLio.Proxy.ProxyStorage.ReadCredentials();
+                credentials = global::SoltaLio.Proxy.ProxyStorage.ReadCredentials();
                 // Saved credentials with a non-blank user name are used first; otherwise the
                 // logged-on user's default credentials go to the proxy. DefaultWebProxy is
                 // process-wide, so this affects every later request that uses it.
@@ -238,14 +238,14 @@ namespace SoltaLio.WebServiceRequestor
                 response = internal_send(method, url, xmlRequest);
 
                 // check for ProxyAuthenticationRequired exception
-                if (response.getException() is SoltaLio.Proxy.ProxyAuthenticationRequiredException)
+                if (response.getException() is global::SoltaLio.Proxy.ProxyAuthenticationRequiredException)
                 {
                     // display a username/password dialog until credentials are succesfully entered or
                     // the user chooses to cancel
                     log.Debug("<< send >> response has ProxyAuthenticationRequiredException");
                     // internal_send turns a 407 reply into this exception on the response, with
                     // code 407; the proxy name it carries labels the dialog.
-                    SoltaLio.Proxy.ProxyAuthenticationRequiredException proxyException = (SoltaLio.Proxy.ProxyAuthenticationRequiredException)response.getException();
+                    global::SoltaLio.Proxy.ProxyAuthenticationRequiredException proxyException = (global::SoltaLio.Proxy.ProxyAuthenticationRequiredException)response.getException();
                     string username = "";
                     string password = "";
                     // The dialog is prefilled with the credentials that were just rejected, or
@@ -272,7 +272,7 @@ namespace SoltaLio.WebServiceRequestor
                         // Credentials are saved before the retry so the next pass reads them back
                         // through ReadCredentials. Wrong credentials lead to another 407 and
                         // another prompt.
-                        SoltaLio.Proxy.ProxyStorage.SaveCredentials((System.Net.NetworkCredential)credentials);
+                        global::SoltaLio.Proxy.ProxyStorage.SaveCredentials((System.Net.NetworkCredential)credentials);
                     }
                 }
                 // got non null response or non ProxyAuthenticationRequiredException
@@ -427,7 +427,7 @@ namespace SoltaLio.WebServiceRequestor
 
                             // Thrown so that the matching catch below marks the response 407 and
                             // attaches the exception, which send checks for.
-                            throw new SoltaLio.Proxy.ProxyAuthenticationRequiredException(proxyNameNoVersion);
+                            throw new global::SoltaLio.Proxy.ProxyAuthenticationRequiredException(proxyNameNoVersion);
                         }
 
                         // Only non-success replies are checked for a SOAP fault; a successful
@@ -476,7 +476,7 @@ namespace SoltaLio.WebServiceRequestor
                 }
             }
             // for ProxyAuthenticationRequired
-            catch (SoltaLio.Proxy.ProxyAuthenticationRequiredException ex)
+            catch (global::SoltaLio.Proxy.ProxyAuthenticationRequiredException ex)
             {
                 log.Error("<< internal_send >> << ProxyAuthenticationRequiredException >> " + ex);
                 response.setResponseCode(407);
@@ -499,7 +499,7 @@ namespace SoltaLio.WebServiceRequestor
                 // A ProxyAuthenticationRequiredException thrown inside the async sendRequest
                 // arrives here as the inner exception of the AggregateException from Result. It is
                 // mapped to 407, the same as the direct case.
-                if (ex.InnerException != null && ex.InnerException is SoltaLio.Proxy.ProxyAuthenticationRequiredException)
+                if (ex.InnerException != null && ex.InnerException is global::SoltaLio.Proxy.ProxyAuthenticationRequiredException)
                 {
                     log.Error("<< internal_send >> << ProxyAuthenticationRequiredException (inner) >> " + ex.InnerException);
                     response.setResponseCode(407);
@@ -622,7 +622,7 @@ namespace SoltaLio.WebServiceRequestor
                             HttpWebResponse webResponse = (HttpWebResponse)we.Response;
                             if (webResponse.StatusCode == HttpStatusCode.ProxyAuthenticationRequired)
                             {
-                                throw new SoltaLio.Proxy.ProxyAuthenticationRequiredException(webResponse.ResponseUri.ToString());
+                                throw new global::SoltaLio.Proxy.ProxyAuthenticationRequiredException(webResponse.ResponseUri.ToString());
                             }
                         }
                     }

@@ -10,7 +10,7 @@ namespace SoltaLio.Bsi.client
     using System.Collections.Generic;
     using System.Reflection;
 
-    using SoltaLio.Bsi.core;
+    using global::SoltaLio.Bsi.core;
 
     using log4net;
     using Newtonsoft.Json;
@@ -92,11 +92,11 @@ namespace SoltaLio.Bsi.client
                 {
                     host = "127.0.0.1";
                 }
-                // Removes the first '[' and the first ']' so a one-element JSON array becomes a
-                // single object. The second index comes from the original string and is reduced by
-                // one for the '[' already removed: in "[{...}]" the ']' at index n-1 is removed at
-                // n-2, the last index of the shortened string.
-                jsonRequest = jsonRequest.Remove(jsonRequest.IndexOf("["), 1).Remove(jsonRequest.IndexOf("]") -1, 1);
+                // Removes the first '[' and the last ']' so a one-element JSON array becomes a
+                // single object and inner arrays such as a picklist's parts stay whole. The second
+                // index comes from the original string and is reduced by one for the '[' already
+                // removed: in "[{...}]" the ']' at index n-1 is removed at n-2.
+                jsonRequest = jsonRequest.Remove(jsonRequest.IndexOf("["), 1).Remove(jsonRequest.LastIndexOf("]") -1, 1);
                
                 BsiRequest request = JsonConvert.DeserializeObject<BsiRequest>(jsonRequest);
                 

@@ -3,7 +3,7 @@
  */
 namespace SoltaLio.Bsi.client
 {
-    using SoltaLio.Bsi.core;
+    using global::SoltaLio.Bsi.core;
 
     public class BsiAsyncResponseListener : IBsiResponseListener
     {

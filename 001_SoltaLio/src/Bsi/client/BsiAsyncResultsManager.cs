@@ -6,7 +6,7 @@ namespace SoltaLio.Bsi.client
 {
     using System.Collections.Generic;
 
-    using SoltaLio.Bsi.core;
+    using global::SoltaLio.Bsi.core;
 
     public class BsiAsyncResultsManager : IBsiResultsManager
     {

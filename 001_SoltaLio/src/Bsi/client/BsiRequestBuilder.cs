@@ -11,7 +11,7 @@ namespace SoltaLio.Bsi.client
     using System.Collections.Generic;
     using System.Reflection;
 
-    using SoltaLio.Bsi.core;
+    using global::SoltaLio.Bsi.core;
 
     using log4net;
 

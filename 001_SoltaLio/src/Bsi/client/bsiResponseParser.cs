@@ -29,7 +29,7 @@ namespace SoltaLio.Bsi.client
         /// </summary>
         protected Dictionary<string, string> bsiExcMessages = core.IBsiRequestBuilder.bsiMessages;
 
-        public SoltaLio.Bsi.core.BsiPartInquiryResponse parsePartInquiryResponse(System.Collections.Generic.List<string> response, core.BsiRequest request)
+        public global::SoltaLio.Bsi.core.BsiPartInquiryResponse parsePartInquiryResponse(System.Collections.Generic.List<string> response, core.BsiRequest request)
         {
             core.BsiPartInquiryResponse partInquiryResp = new core.BsiPartInquiryResponse();
 
@@ -102,7 +102,7 @@ namespace SoltaLio.Bsi.client
         }//parsePartInquiryResponse
 
         
-        public SoltaLio.Bsi.core.BsiPicklistResponse parsePicklistResponse(System.Collections.Generic.List<string> response)
+        public global::SoltaLio.Bsi.core.BsiPicklistResponse parsePicklistResponse(System.Collections.Generic.List<string> response)
         {
             core.BsiPicklistResponse picklistResp = new core.BsiPicklistResponse();
 

@@ -35,10 +35,10 @@ namespace SoltaLio.Bsi.client
                     host = "127.0.0.1";
             }
 		
-            // Removes the first "[" and the first "]". The second index is taken from the original
-            // string, and the -1 accounts for the character already removed ahead of it. For
-            // example, {"a":[1]} becomes {"a":1}.
-            jsonRequest = jsonRequest.Remove(jsonRequest.IndexOf("["), 1).Remove(jsonRequest.IndexOf("]") - 1, 1);
+            // Removes the first "[" and the last "]", so the one-element array becomes its object
+            // and inner arrays such as a picklist's parts stay whole. The second index is taken
+            // from the original string, and the -1 accounts for the "[" already removed ahead of it.
+            jsonRequest = jsonRequest.Remove(jsonRequest.IndexOf("["), 1).Remove(jsonRequest.LastIndexOf("]") - 1, 1);
 
             log.Debug("BsiServiceRequestor.sendBsiRequest() enter ");
             log.Debug("BsiServiceRequestor.sendBsiRequest() raw request = \n" + jsonRequest);
