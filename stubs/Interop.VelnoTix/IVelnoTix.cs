@@ -8,6 +8,9 @@ using System.Runtime.InteropServices;
 
 namespace VelnoTix
 {
+    /// <summary>
+    /// The members of the component's interface, as its type library declares them.
+    /// </summary>
     [ComImport]
     [Guid("3246FE25-758A-4121-8B07-FDDFE5B9A2A3")]
     public interface IVelnoTix
