@@ -2,7 +2,8 @@
  * IPS.exe, the start program of the bridge. The browser plug-in starts it and talks to it over
  * standard input and output: each input line is one base64 (UTF-8) request, and each non-null
  * reply is written base64-encoded as one line. Every request runs on a thread of its own, so a
- * long poll does not hold back the others; one writer at a time writes a reply.
+ * long poll does not hold back the others, with a SoltaLio of its own, as SoltaLio keeps the
+ * destination it parsed in an instance field; one writer at a time writes a reply.
  */
 using System;
 using System.Text;
@@ -16,7 +17,8 @@ namespace IPS
 
         public static void Main(string[] args)
         {
-            SoltaLio.SoltaLio soltaLio = new SoltaLio.SoltaLio();
+            // Configures log4net, and ends the program at once when SoltaLio.dll.config is missing.
+            new SoltaLio.SoltaLio();
             string line;
             while ((line = Console.In.ReadLine()) != null)
             {
@@ -25,7 +27,7 @@ namespace IPS
                     continue;
                 }
                 string request = Encoding.UTF8.GetString(Convert.FromBase64String(line.Trim()));
-                new Thread(() => reply(soltaLio.handleRequest(request))).Start();
+                new Thread(() => reply(new SoltaLio.SoltaLio().handleRequest(request))).Start();
             }
         }
 
