@@ -41,8 +41,22 @@ namespace IEPlugin
         /// <param name="value">Input string.</param>
         public void AppendText(string value)
         {
-            InOutText.AppendText(value);
+            if (InOutText.InvokeRequired)
+            {
+                AppendTextCallback stcb = AppendText;
+                BeginInvoke(stcb, new object[] { value });
+            }
+            else
+            {
+                InOutText.AppendText(value);
+            }
         }
+
+        /// <summary>
+        /// Delegate for AppendText.
+        /// </summary>
+        /// <param name="text">Input string.</param>
+        private delegate void AppendTextCallback(string text);
 
         /// <summary>
         /// Returns the InOutText.

@@ -56,6 +56,8 @@ namespace PluginHost
             waitForReplies(files.Length);
             if (console)
             {
+                // The replies are logged on the console's thread: let it take the last ones.
+                Application.DoEvents();
                 Console.WriteLine("debug console: " + Application.OpenForms.OfType<DebugForm>().First().GetInOutText());
             }
 

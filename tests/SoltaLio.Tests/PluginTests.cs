@@ -8,6 +8,8 @@ using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
 using System.Windows.Forms;
 using IEPlugin;
 using Microsoft.Win32;
@@ -91,7 +93,42 @@ namespace SoltaLio.Tests
         }
 
         [Fact]
-        public void ShowDebugConsole_LogsEachLaterRequestAndResponse()
+        public void RequestsSentTogether_ToThreeDestinations_EachGetTheReplyOfTheirOwnMethod()
+        {
+            string version = FileVersionInfo.GetVersionInfo(typeof(SoltaLio).Assembly.Location).FileVersion;
+            string description = TestSupport.ReturnValue(TestSupport.Send("LicAx", "getMachineDescription"));
+            using (IPSLauncher launcher = connect())
+            {
+                for (int i = 0; i < 100; i++)
+                {
+                    send(launcher, "IPS", "getIPSVersion");
+                    send(launcher, "LicAx", "getMachineDescription");
+                    send(launcher, "BCE", "browserClosed");
+                }
+
+                int versions = 0, descriptions = 0, closed = 0;
+                for (int i = 0; i < 300; i++)
+                {
+                    string reply = nextReply();
+                    if (TestSupport.FaultCode(reply) == "100" && TestSupport.Xpath(reply, "/AirAxBridgeFault/Fault/Method") == "browserClosed")
+                    {
+                        closed++;
+                    }
+                    else if (TestSupport.ReturnValue(reply) == version)
+                    {
+                        versions++;
+                    }
+                    else if (TestSupport.ReturnValue(reply) == description)
+                    {
+                        descriptions++;
+                    }
+                }
+                Assert.Equal(new[] { 100, 100, 100 }, new[] { versions, descriptions, closed });
+            }
+        }
+
+        [Fact]
+        public void ShowDebugConsole_LogsEachLaterRequestAndResponse_SentTogether()
         {
             using (IPSLauncher launcher = connect())
             {
@@ -99,13 +136,27 @@ namespace SoltaLio.Tests
                 IEPlugin.DebugForm console = Application.OpenForms.OfType<IEPlugin.DebugForm>().Last();
                 Assert.True(console.Visible);
 
-                send(launcher, "IPS", "getIPSVersion");
-                nextReply();
+                for (int i = 0; i < 40; i++)
+                {
+                    send(launcher, "IPS", "getIPSVersion");
+                }
+                for (int i = 0; i < 40; i++)
+                {
+                    nextReply();
+                }
 
+                // The replies are logged on the console's thread: let it take them.
                 string logged = console.GetInOutText();
-                Assert.Contains("======== Request", logged);
-                Assert.Contains("getIPSVersion</Method>", logged);
-                Assert.Contains("<AirAxBridgeResponse", logged);
+                for (int i = 0; i < 100 && Regex.Matches(logged, "<AirAxBridgeResponse").Count < 40; i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(50);
+                    logged = console.GetInOutText();
+                }
+                Assert.Equal(40, Regex.Matches(logged, "======== Request \\d+ ========").Count);
+                Assert.Equal(40, Regex.Matches(logged, "<AirAxBridgeRequest").Count);
+                Assert.Equal(40, Regex.Matches(logged, "======== Response \\d+========").Count);
+                Assert.Equal(40, Regex.Matches(logged, "<AirAxBridgeResponse").Count);
             }
         }
 
