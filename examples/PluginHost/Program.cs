@@ -3,7 +3,9 @@
  * IPSLauncher, prints each reply that responseEvent brings (decoded from base64), calls Connect
  * (which starts the IPS.exe named in the registry under HKCU\Software\Microsoft\Internet Explorer\
  * Extensions\com.dortatro.sbs.ips), sends the base64 request of each file given, waits for their
- * replies and ends with Disconnect, as a page does when the browser closes.
+ * replies and ends with Disconnect, as a page does when the browser closes; after its reply it
+ * releases the plug-in (Dispose), as a page's host does when it drops the control, which stops the
+ * plug-in's listener thread and closes IPS.exe's process.
  * With --console first, it opens the plug-in's debug console and prints what it logged.
  */
 using System;
@@ -64,6 +66,7 @@ namespace PluginHost
             Environment.SetEnvironmentVariable("PLUGINHOST_RESTARTED", "1");
             launcher.Disconnect();
             waitForReplies(files.Length + 1);
+            launcher.Dispose();
         }
 
         /// <summary>
