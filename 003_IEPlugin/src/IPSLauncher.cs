@@ -76,8 +76,9 @@ namespace IEPlugin
 
         #endregion
 
-        // interface security options
-        private ObjectSafetyOptions m_options = ObjectSafetyOptions.INTERFACESAFE_FOR_UNTRUSTED_CALLER | ObjectSafetyOptions.INTERFACESAFE_FOR_UNTRUSTED_DATA;
+        // interface security options: those the control supports, and those the host has enabled
+        private const ObjectSafetyOptions supportedOptions = ObjectSafetyOptions.INTERFACESAFE_FOR_UNTRUSTED_CALLER | ObjectSafetyOptions.INTERFACESAFE_FOR_UNTRUSTED_DATA;
+        private ObjectSafetyOptions m_options = 0;
 
         #region Current Class Implementation
 
@@ -94,7 +95,7 @@ namespace IEPlugin
         ///... </returns>
         public long GetInterfaceSafetyOptions(ref Guid iid, out int pdwSupportedOptions, out int pdwEnabledOptions)
         {
-            pdwSupportedOptions = (int)m_options;
+            pdwSupportedOptions = (int)supportedOptions;
             pdwEnabledOptions = (int)m_options;
             return 0;
         }
@@ -108,10 +109,15 @@ namespace IEPlugin
         /// <returns>
         ///Returns the HRESULT value.
         ///Returns 0 to indicate that the safety options were successfully set.
-        ///Setting the safety options was unsuccessful.
+        ///Returns E_FAIL when an option that the control does not support is to be set.
         ///... </returns>
         public long SetInterfaceSafetyOptions(ref Guid iid, int dwOptionSetMask, int dwEnabledOptions)
         {
+            if ((dwOptionSetMask & ~(int)supportedOptions) != 0)
+            {
+                return unchecked((int)0x80004005);
+            }
+            m_options = (ObjectSafetyOptions)(((int)m_options & ~dwOptionSetMask) | (dwEnabledOptions & dwOptionSetMask));
             return 0;
         }
 
@@ -153,6 +159,8 @@ namespace IEPlugin
                 runningProcess.StartInfo = processStartInformation;
 
                 connected = runningProcess.Start();
+                // A long poll that the previous IPS process was serving ended with it.
+                isLaunchMonitorStarted = false;
 
                 try
                 {
@@ -194,7 +202,8 @@ namespace IEPlugin
             {
                 SendRequestToIPS(Base64Encode(ipsClosingRequest));
 
-                Application.Restart();
+                // IPS.exe ends once it has answered; the response listener ends with it.
+                runningProcess.StandardInput.Close();
             }
             catch (Exception ex)
             {
@@ -286,7 +295,13 @@ namespace IEPlugin
             {
                 try
                 {
-                    UtfOut.Append(OutReader.ReadLine());
+                    String line = OutReader.ReadLine();
+                    if (line == null)
+                    {
+                        // IPS.exe has closed its output: it has ended.
+                        break;
+                    }
+                    UtfOut.Append(line);
                     responseCounter++;
                     String response = Base64Decode(UtfOut.ToString());
 
@@ -395,8 +410,9 @@ namespace IEPlugin
             RegistryKey k = Registry.ClassesRoot.OpenSubKey(sb.ToString(), true);
             k.DeleteSubKey("Control", false);
 
-            k.OpenSubKey("InprocServer32", true);
-            k.DeleteSubKey("CodeBase", false);
+            RegistryKey ctrl = k.OpenSubKey("InprocServer32", true);
+            ctrl.DeleteValue("CodeBase", false);
+            ctrl.Close();
 
             k.Close();
         }
@@ -490,13 +506,13 @@ namespace IEPlugin
         {
             StringBuilder sb = new StringBuilder();
             sb.Append("<AirAxBridgeRequest xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xsi:noNamespaceSchemaLocation=\"../xsd/AirAxBridge.xsd\" LanguageCode=\"en-US\">");
-            sb.Append("<Sender>" + sender + "</Sender>\n");
-            sb.Append("<ReferenceID>" + referenceId + "</ReferenceID>\n");
+            sb.Append("<Sender>" + System.Security.SecurityElement.Escape(sender) + "</Sender>\n");
+            sb.Append("<ReferenceID>" + System.Security.SecurityElement.Escape(referenceId) + "</ReferenceID>\n");
             sb.Append("<Destination>LAUNCHEPCMONITOR</Destination>\n");
             sb.Append("<CreationDateTime>" + DateTime.Now.ToString() + "</CreationDateTime>\n");
             sb.Append("<RequestDataArea>\n");
-            sb.Append(" \t<Method>" + methodName + "</Method>\n");
-            sb.Append("\t<Parameters><Parameter><Name>oem</Name><Value>" + oem + "</Value></Parameter></Parameters>");
+            sb.Append(" \t<Method>" + System.Security.SecurityElement.Escape(methodName) + "</Method>\n");
+            sb.Append("\t<Parameters><Parameter><Name>oem</Name><Value>" + System.Security.SecurityElement.Escape(oem) + "</Value></Parameter></Parameters>");
             sb.Append("</RequestDataArea>\n");
             sb.Append("</AirAxBridgeRequest>\n");
 
@@ -528,7 +544,8 @@ namespace IEPlugin
                 throw new ArgumentNullException("xmlString");
             }
 
-            return xmlString.Replace("&", "@");
+            // An ampersand that starts no entity reference is escaped; entity references stay.
+            return System.Text.RegularExpressions.Regex.Replace(xmlString, "&(?!(amp|lt|gt|quot|apos|#[0-9]+|#x[0-9a-fA-F]+);)", "&amp;");
         }
         #endregion
 

@@ -3,9 +3,9 @@
  * IPSLauncher, prints each reply that responseEvent brings (decoded from base64), calls Connect
  * (which starts the IPS.exe named in the registry under HKCU\Software\Microsoft\Internet Explorer\
  * Extensions\com.dortatro.sbs.ips), sends the base64 request of each file given, waits for their
- * replies and ends with Disconnect, as a page does when the browser closes; after its reply it
- * releases the plug-in (Dispose), as a page's host does when it drops the control, which stops the
- * plug-in's listener thread and closes IPS.exe's process.
+ * replies and ends with Disconnect, as a page does when the browser closes, which lets IPS.exe end
+ * once it has answered; after its reply it releases the plug-in (Dispose), as a page's host does
+ * when it drops the control.
  * With --console first, it opens the plug-in's debug console and prints what it logged.
  */
 using System;
@@ -30,13 +30,6 @@ namespace PluginHost
         [STAThread]
         public static void Main(string[] args)
         {
-            // Disconnect calls Application.Restart, which under Mono starts this program again with
-            // the same arguments; that copy stops here.
-            if (Environment.GetEnvironmentVariable("PLUGINHOST_RESTARTED") != null)
-            {
-                Console.WriteLine("PluginHost started again by Application.Restart, arguments: " + string.Join(" ", args));
-                return;
-            }
             bool console = args.Length > 0 && args[0] == "--console";
             string[] files = args.Skip(console ? 1 : 0).ToArray();
 
@@ -63,7 +56,6 @@ namespace PluginHost
                 Console.WriteLine("debug console: " + Application.OpenForms.OfType<DebugForm>().First().GetInOutText());
             }
 
-            Environment.SetEnvironmentVariable("PLUGINHOST_RESTARTED", "1");
             launcher.Disconnect();
             waitForReplies(files.Length + 1);
             launcher.Dispose();

@@ -8,6 +8,7 @@ using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
@@ -93,6 +94,22 @@ namespace SoltaLio.Tests
         }
 
         [Fact]
+        public void MonitorLaunchEPC_AfterIPSEndedDuringPolling_GoesToTheNewIPS()
+        {
+            using (IPSLauncher launcher = connect())
+            {
+                send(launcher, "LAUNCHEPCMONITOR", "monitorLaunchEPC", TestSupport.Param("oem", "PluginTests"));
+                Process ips = (Process)typeof(IPSLauncher).GetField("runningProcess", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(launcher);
+                ips.Kill();
+                ips.WaitForExit();
+
+                send(launcher, "LAUNCHEPCMONITOR", "monitorLaunchEPC", TestSupport.Param("oem", "PluginTests"));
+
+                Assert.Equal("OEM Not Registered", TestSupport.ReturnValue(nextReply()));
+            }
+        }
+
+        [Fact]
         public void RequestsSentTogether_ToThreeDestinations_EachGetTheReplyOfTheirOwnMethod()
         {
             string version = FileVersionInfo.GetVersionInfo(typeof(SoltaLio).Assembly.Location).FileVersion;
@@ -171,6 +188,20 @@ namespace SoltaLio.Tests
                 Assert.Equal("browserClosed", TestSupport.Xpath(reply, "/AirAxBridgeFault/Fault/Method"));
                 Assert.Equal("100", TestSupport.FaultCode(reply));
             }
+        }
+
+        [Fact]
+        public void SafetyOptions_AreThoseTheHostEnabled_AndUnsupportedOnesAreRefused()
+        {
+            IObjectSafety launcher = new IPSLauncher();
+            Guid iid = Guid.Empty;
+            int supported, enabled;
+
+            Assert.NotEqual(0L, launcher.SetInterfaceSafetyOptions(ref iid, (int)ObjectSafetyOptions.INTERFACE_USES_SECURITY_MANAGER, (int)ObjectSafetyOptions.INTERFACE_USES_SECURITY_MANAGER));
+            Assert.Equal(0L, launcher.SetInterfaceSafetyOptions(ref iid, (int)(ObjectSafetyOptions.INTERFACESAFE_FOR_UNTRUSTED_CALLER | ObjectSafetyOptions.INTERFACESAFE_FOR_UNTRUSTED_DATA), (int)ObjectSafetyOptions.INTERFACESAFE_FOR_UNTRUSTED_CALLER));
+            launcher.GetInterfaceSafetyOptions(ref iid, out supported, out enabled);
+            Assert.Equal((int)(ObjectSafetyOptions.INTERFACESAFE_FOR_UNTRUSTED_CALLER | ObjectSafetyOptions.INTERFACESAFE_FOR_UNTRUSTED_DATA), supported);
+            Assert.Equal((int)ObjectSafetyOptions.INTERFACESAFE_FOR_UNTRUSTED_CALLER, enabled);
         }
 
         [Fact]
