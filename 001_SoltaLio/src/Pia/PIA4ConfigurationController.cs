@@ -53,12 +53,13 @@ namespace SoltaLio.Pia
             {
                 if (cultureCode != null && cultureCode.Length > 1)
                 {
-                    if (pIA4ConfigurationUI != null && pIA4ConfigurationUI.IsWindowLoaded)
+                    PIA4MainConfigWindow window = pIA4ConfigurationUI;
+                    if (window != null && window.IsWindowLoaded)
                     {
-                        pIA4ConfigurationUI.Dispatcher.Invoke(() =>
+                        window.Dispatcher.Invoke(() =>
                         {
                             Thread.CurrentThread.CurrentUICulture = new CultureInfo(cultureCode);
-                            pIA4ConfigurationUI.UpdateTranslations();
+                            window.UpdateTranslations();
                         });
                     }
                     changed = true;
@@ -138,15 +139,16 @@ namespace SoltaLio.Pia
                 }
 
                 // A new window makes this call block until the window closes. With a window
-                // already open, the call only activates it and at once returns the config parsed
-                // above.
-                if (pIA4ConfigurationUI == null)
+                // already open, the call only activates it on the window's own thread and at once
+                // returns the config parsed above.
+                PIA4MainConfigWindow openWindow = pIA4ConfigurationUI;
+                if (openWindow == null)
                 {
                     ShowConfigDialogAndWait(sessionConfig, format);
                 }
                 else
                 {
-                    pIA4ConfigurationUI.Activate();
+                    openWindow.Dispatcher.Invoke(() => openWindow.Activate());
                 }
 
             }
@@ -155,9 +157,10 @@ namespace SoltaLio.Pia
                 // Any failure is logged, including a null arrayPartFormats when session data is
                 // present, and the config as built so far is returned.
                 log.Error("Exception occurred :: LaunchConfigurationWindow :: " + ex.Message);
-                if (pIA4ConfigurationUI != null)
+                PIA4MainConfigWindow openWindow = pIA4ConfigurationUI;
+                if (openWindow != null)
                 {
-                    pIA4ConfigurationUI.Close();
+                    openWindow.Dispatcher.Invoke(() => openWindow.Close());
                 }
             }
 

@@ -39,8 +39,9 @@ namespace SoltaLio.Pia
         /// </summary>
         protected PIA4SessionConfig sessionConfig;
         /// <summary>
-        /// Set only when loading finds a format matching the session's FormatName. The Custom
-        /// button passes it to the format window and reads its name back afterwards.
+        /// Set when loading finds a format matching the session's FormatName, otherwise by the
+        /// Custom button as a new empty format. The Custom button passes it to the format window
+        /// and reads its name back afterwards.
         /// </summary>
         protected Domain.PIA4PartFormat format;
         protected List<PIA4PartFormat> formats;
@@ -231,11 +232,18 @@ namespace SoltaLio.Pia
                     formatNames[i] = partFormatList.Items[i].ToString();
                 }
 
+                // With no matching format loaded, the window fills in a new one.
+                if (format == null)
+                {
+                    format = new PIA4PartFormat();
+                }
                 PIA4FormatConfigurationWindow pia4FormatPage = new PIA4FormatConfigurationWindow(format, formatNames);
                 // ShowDialog blocks until the format window closes, so the lines below see its
                 // final state.
                 pia4FormatPage.ShowDialog();
-                if (partFormatList.Items != null)
+                // A new format that the window left without a name, because it was cancelled, is
+                // not added.
+                if (partFormatList.Items != null && !string.IsNullOrEmpty(format.PartFormatName))
                 {
                     // Swaps the name the window reports as original for the format's current name,
                     // then selects it. For example, "A" renamed to "B" leaves the list as ["B"]

@@ -82,8 +82,8 @@ namespace SoltaLio.Pia
                 String errorMessage = GetResourceString(PIA4Constants.PIA_TOO_MANY_PARTS_SELECTED);
                 System.Windows.MessageBox.Show(errorMessage, GetResourceString(PIA4Constants.PIA_3RD_PARTY_TITLE),
                     MessageBoxButton.OK, MessageBoxImage.Hand);
-                // Unlike the formatting step below, this exception is not caught here and reaches
-                // the caller, after the user has seen the message box.
+                // This exception is not caught here and reaches the caller, after the user has
+                // seen the message box.
                 throw new Exception(errorMessage + " >> " + formatName);
             }
 
@@ -98,8 +98,8 @@ namespace SoltaLio.Pia
         /// <returns></returns>
         public static String FormatPartListToStringByFormatTemplate(List<MainWindow.PartInfo> partsList, String formatTemplate)
         {
-            // Stays empty if anything below throws, so callers receive an empty string instead of
-            // an exception.
+            // Anything below that throws is logged and rethrown, so callers never receive an
+            // empty string in place of the formatted parts.
             String formattedString = "";
             StringBuilder inputString = new StringBuilder();
 
@@ -130,8 +130,9 @@ namespace SoltaLio.Pia
             }
             catch (Exception e)
             {
-                // Failures are logged only at debug level and are otherwise swallowed.
+                // Failures are logged at debug level and reach the caller.
                 log.Debug("Exception occurred :: PIA4KESController :: formatPartListToString:: " + e.Message);
+                throw;
             }
 
             return formattedString;

@@ -157,9 +157,6 @@ namespace Pia
 			}
 			else if (btnNext.Content.Equals(GetResourceString(PIA4Constants.PIA_FINISH)))
 			{
-				// Set before validation, so it is false even when validation fails and the window
-				// stays open; Cancel never sets it.
-				sessionConfig.ConfigurationCancelled = false;
 				if (PIA4ConfigurationValidator.ValidateConfigUI(this))
 				{
 					sessionConfig.SessionName = piaConfigUserControl.sessionNameTxt.Text;
@@ -194,6 +191,9 @@ namespace Pia
 						{
 							PIA4Controller.AddToLastConfiguredFormats(pf.PartFormatName, pf);
 						}
+						// Cleared only when Finish closes the window, so a failed Finish followed
+						// by Cancel still reports the configuration as cancelled.
+						sessionConfig.ConfigurationCancelled = false;
 						Close();
 					}
 					else

@@ -23,6 +23,8 @@ namespace SoltaLio.Pia
         // return false in case of any failed validation, return false immediately
         public bool ValidatePartFormat(PIA4FormatConfigurationWindow partFormatWindow)
         {
+            // Each call starts valid, so a failure of an earlier call does not carry over.
+            isValidPartFormat = true;
 
             // Part Format Validation
 
