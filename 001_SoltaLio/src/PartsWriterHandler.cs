@@ -50,9 +50,9 @@ namespace SoltaLio
             createCommonResponseParameters(response, request);
 
             response.Append("<Fault>\n");
-            response.Append("\t<Method>" + request.getMethod() + "</Method>\n");
+            response.Append("\t<Method>" + System.Security.SecurityElement.Escape(request.getMethod()) + "</Method>\n");
             response.Append("\t<FaultCode>" + faultCode + "</FaultCode>\n");
-            response.Append("\t<FaultString>" + reponseString + "</FaultString>\n");
+            response.Append("\t<FaultString>" + System.Security.SecurityElement.Escape(reponseString) + "</FaultString>\n");
             response.Append("</Fault>\n");
 
             response.Append("</AirAxBridgeFault>\n");
@@ -163,7 +163,7 @@ namespace SoltaLio
             }
 
 
-            if (isPartDataEncoded != null && isPartDataEncoded.Equals(SoltaLioConstants.ENCODING_TYPE))
+            if (isPartDataEncoded != null && isPartDataEncoded.Equals(SoltaLioConstants.ENCODING_TYPE, StringComparison.InvariantCultureIgnoreCase))
             {
                 partsWriterRequestBean.setPartsDataString(ISUtility.decode(ISUtility.getXpathValues(xmlReq, SoltaLioConstants.PART_DATA_EXPR)));
             }
@@ -173,7 +173,7 @@ namespace SoltaLio
             }
 
 
-            if (isSplTokenEncoded != null && isSplTokenEncoded.Equals(SoltaLioConstants.ENCODING_TYPE))
+            if (isSplTokenEncoded != null && isSplTokenEncoded.Equals(SoltaLioConstants.ENCODING_TYPE, StringComparison.InvariantCultureIgnoreCase))
             {
                 partsWriterRequestBean.setSpecialTokensArray(ISUtility.decode(ISUtility.getXpathValues(xmlReq, SoltaLioConstants.SPECIAL_TOKEN_EXPR)));
             }
@@ -182,7 +182,7 @@ namespace SoltaLio
                 partsWriterRequestBean.setSpecialTokensArray(ISUtility.getXpathValues(xmlReq, SoltaLioConstants.SPECIAL_TOKEN_EXPR));
             }
 
-            if (isFileNameEncoded != null && isFileNameEncoded.Equals(SoltaLioConstants.ENCODING_TYPE))
+            if (isFileNameEncoded != null && isFileNameEncoded.Equals(SoltaLioConstants.ENCODING_TYPE, StringComparison.InvariantCultureIgnoreCase))
             {
                 partsWriterRequestBean.setFileName(ISUtility.decode(ISUtility.getXpathValues(xmlReq, SoltaLioConstants.FILE_NAME_EXPR)));
             }
@@ -191,7 +191,7 @@ namespace SoltaLio
                 partsWriterRequestBean.setFileName(ISUtility.getXpathValues(xmlReq, SoltaLioConstants.FILE_NAME_EXPR));
             }
 
-            if (isFormatNameEncoded != null && isFormatNameEncoded.Equals(SoltaLioConstants.ENCODING_TYPE))
+            if (isFormatNameEncoded != null && isFormatNameEncoded.Equals(SoltaLioConstants.ENCODING_TYPE, StringComparison.InvariantCultureIgnoreCase))
             {
                 partsWriterRequestBean.setFormatName(ISUtility.decode(ISUtility.getXpathValues(xmlReq, SoltaLioConstants.FORMAT_NAME_EXPR)));
             }
@@ -219,7 +219,7 @@ namespace SoltaLio
             createCommonResponseParameters(response, request);
 
             response.Append("<ResponseDataArea>\n");
-            response.Append(" \t<ReturnValue>File Creation " + request.getPartsWriterResponse().ToString() + " at " + request.getFullPath() + System.IO.Path.DirectorySeparatorChar + request.getFileName() + "</ReturnValue>\n");
+            response.Append(" \t<ReturnValue>File Creation " + request.getPartsWriterResponse().ToString() + " at " + System.Security.SecurityElement.Escape(request.getFullPath() + System.IO.Path.DirectorySeparatorChar + request.getFileName()) + "</ReturnValue>\n");
             response.Append("</ResponseDataArea>\n");
 
             response.Append("</AirAxBridgeResponse>\n");

@@ -344,11 +344,11 @@ namespace SoltaLio.PartsWriterUtility
         /// <returns></returns>
         protected bool isEscapeXml(string formatTemplateString)
         {
-            // Only the exact lowercase text true turns escaping on; True, TRUE or any other text
-            // leaves it off.
+            // The text true in any letter case, such as the True that FileFormatter writes, turns
+            // escaping on; any other text leaves it off.
             string escapeXml = FileWritingUtility.getSubString(formatTemplateString, Constants.ESCAPEXML);
 
-            return "true".Equals(escapeXml);
+            return "true".Equals(escapeXml, StringComparison.InvariantCultureIgnoreCase);
         }
 
         /// <summary>

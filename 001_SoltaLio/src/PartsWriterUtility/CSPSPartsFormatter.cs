@@ -7,6 +7,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.Xml;
 using System.Runtime.InteropServices;
 using Microsoft.VisualBasic;
@@ -39,6 +40,11 @@ namespace SoltaLio.PartsWriterUtility
         /// Replaced on each formatParts call and read by getTrailer.
         /// </summary>
         private string partsDataString;
+        /// <summary>
+        /// One call at a time, as the factory shares this instance among requests that run
+        /// together, so getTrailer reads this call's parts.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public override object formatParts(string partsDataString, string formatTemplateString, string[] specialTokensArray)
         {
             this.setPartsDataString(partsDataString);

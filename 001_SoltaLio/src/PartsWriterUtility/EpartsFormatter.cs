@@ -323,9 +323,9 @@ namespace SoltaLio.PartsWriterUtility
                 }
                 catch (PartsWriterException ex)
                 {
-                    // A PartsWriterException for one field is written to the console and that
-                    // field's token is left unreplaced, while the other fields still proceed.
-                    Console.Write(ex.Message);
+                    // A PartsWriterException for one field stops the whole record and is rethrown
+                    // with its message.
+                    throw new PartsWriterException(ex.Message);
 
                 }
 
@@ -359,15 +359,14 @@ namespace SoltaLio.PartsWriterUtility
                         specialTokenMap.Add(key, value);
                     }
                 }
-                // The factor is added during the first loop pass, so a caller-supplied factor
-                // survives only as the first element. An empty input array produces no factor at
-                // all. Example: ["A:1","B:2"] with repFactor 3 gives entries A,
-                // BODY_REPETITION_FACTOR and B.
-                if (!specialTokenMap.ContainsKey(global::SoltaLio.PartsWriterUtility.Constants.BODY_REPETITION_FACTOR))
-                {
-                    specialTokenMap.Add(global::SoltaLio.PartsWriterUtility.Constants.BODY_REPETITION_FACTOR,
-                            repFactor.ToString());
-                }
+            }
+            // The factor is added after every caller entry has been read, so a caller-supplied
+            // factor wins wherever it stands, and an empty input array still gets one. Example:
+            // ["A:1","B:2"] with repFactor 3 gives entries A, B and BODY_REPETITION_FACTOR.
+            if (!specialTokenMap.ContainsKey(global::SoltaLio.PartsWriterUtility.Constants.BODY_REPETITION_FACTOR))
+            {
+                specialTokenMap.Add(global::SoltaLio.PartsWriterUtility.Constants.BODY_REPETITION_FACTOR,
+                        repFactor.ToString());
             }
 
             int i = 0;

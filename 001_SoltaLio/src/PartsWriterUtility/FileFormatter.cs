@@ -66,9 +66,10 @@ namespace SoltaLio.PartsWriterUtility
 
                     request.WriteMode = FileWritingUtility.getSubString(formatTemplateString, "WriteMode");
                     request.Encoding = FileWritingUtility.getSubString(formatTemplateString, "Encoding");
-                    // EscapeXml is set only for the exact lowercase strings "true" or "false"; any
-                    // other value, such as "True", leaves the default.
-                    if (FileWritingUtility.getSubString(formatTemplateString, "EscapeXml").Equals("true") || FileWritingUtility.getSubString(formatTemplateString, "EscapeXml").Equals("false"))
+                    // EscapeXml is set for "true" or "false" in any letter case, such as the "True"
+                    // that ConvertRequestBeanToFormatTemplate writes; any other value leaves the
+                    // default.
+                    if (FileWritingUtility.getSubString(formatTemplateString, "EscapeXml").Equals("true", StringComparison.InvariantCultureIgnoreCase) || FileWritingUtility.getSubString(formatTemplateString, "EscapeXml").Equals("false", StringComparison.InvariantCultureIgnoreCase))
                     {
                         request.EscapeXml = bool.Parse(FileWritingUtility.getSubString(formatTemplateString, "EscapeXml"));
                     }
@@ -98,6 +99,14 @@ namespace SoltaLio.PartsWriterUtility
                         request.QtyFieldLength = Int32.Parse(getFormatAttribute(formatTemplateString, PIA4Constants.qtyFieldLengthExpr, PIA4Constants.TOKENS));
                         request.QtyAlignment = getFormatAttribute(formatTemplateString, PIA4Constants.qtyAlignmentExpr, PIA4Constants.TOKENS);
                         request.QtyPad = ReplacePercentTokensWithDisplayableTokens(getFormatAttribute(formatTemplateString, PIA4Constants.qtyPadExpr, PIA4Constants.TOKENS));
+                    }
+                    // The VIN block that ConvertRequestBeanToFormatTemplate writes is read the same way.
+                    if (getFormatAttribute(formatTemplateString, "//Tokens/" + Constants.VIN_TOKEN + "/Format/FieldLength", PIA4Constants.TOKENS).Length > 0)
+                    {
+                        request.IsFormatVIN = true;
+                        request.VinFieldLength = Int32.Parse(getFormatAttribute(formatTemplateString, "//Tokens/" + Constants.VIN_TOKEN + "/Format/FieldLength", PIA4Constants.TOKENS));
+                        request.VinAlignment = getFormatAttribute(formatTemplateString, "//Tokens/" + Constants.VIN_TOKEN + "/Format/Alignment", PIA4Constants.TOKENS);
+                        request.VinPad = ReplacePercentTokensWithDisplayableTokens(getFormatAttribute(formatTemplateString, "//Tokens/" + Constants.VIN_TOKEN + "/Format/PadCharacter", PIA4Constants.TOKENS));
                     }
                     // getFormatAttribute returns an empty string, never null, so header, record,
                     // separator and trailer are always assigned. They become empty strings when
@@ -513,9 +522,8 @@ return strFormatTemplate.ToString();
             /* strip out any additional 0s */
             str = str.TrimStart(new char[] { '0' });
             // Leading zeros are trimmed first, e.g. "065" becomes "65" and yields 'A'. A string of
-            // zeros alone becomes empty, and Int32.Parse throws FormatException, which
-            // ReplaceTokens does not catch.
-            ASCIIValue = Int32.Parse(str);
+            // zeros alone becomes empty, and it, like a decimal such as "1.5", leaves the value 0.
+            Int32.TryParse(str, out ASCIIValue);
             // Only codes 9 through 122 are converted. Anything else returns the NUL character,
             // which ReplaceTokens still inserts as a one-character string.
             if (ASCIIValue >= 9 && ASCIIValue <= 122)

@@ -152,6 +152,11 @@ namespace SoltaLio.PartsWriterUtility
                         // message's XML declaration is not repeated mid-file. Text without ?> is
                         // appended whole.
                         formattedString = getRemoveUTFPart(formattedString);
+                        // The added text is unescaped as a new file's text is.
+                        if (!escapeXml)
+                        {
+                            formattedString = unescapeXmlEntities(formattedString);
+                        }
                         System.IO.File.WriteAllText(correctDirectoryPath(fullPath) + fileName, data + formattedString,
                                 encoding);
                     }
@@ -182,9 +187,9 @@ namespace SoltaLio.PartsWriterUtility
         {
             Encoding encoding;
 
-            // UTF-8 gives UTF-8 without a byte order mark and UTF-8 BOM gives UTF-8 with one. Any
-            // other name goes to Encoding.GetEncoding, which throws for an unknown name or for
-            // null.
+            // UTF-8 gives UTF-8 without a byte order mark and UTF-8 BOM gives UTF-8 with one.
+            // UTF-16 gives little-endian UTF-16, which writes its byte order mark. Any other name
+            // goes to Encoding.GetEncoding, which throws for an unknown name or for null.
             if (UTF8.Equals(encodingType, StringComparison.InvariantCultureIgnoreCase))
             {
                 encoding = new UTF8Encoding(false);
@@ -195,7 +200,7 @@ namespace SoltaLio.PartsWriterUtility
             }
             else if (UTF16.Equals(encodingType, StringComparison.InvariantCultureIgnoreCase))
             {
-                encoding = new UTF8Encoding(false);
+                encoding = Encoding.Unicode;
             }
             else
             {

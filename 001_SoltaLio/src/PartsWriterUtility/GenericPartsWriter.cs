@@ -169,9 +169,9 @@ namespace SoltaLio.PartsWriterUtility {
         ///<param name="formatTemplateString">the xml string containing the template</param>   
         ///<returns>Returns a value indicating whether the escape XML key was found.</returns>
         protected static Boolean isEscapeXml(String formatTemplateString) {
-            // Only the exact lowercase string "true" turns escaping on; "True", "yes" or a missing
-            // value all give false.
-            if ("true".Equals(FileWritingUtility.getSubString(formatTemplateString, Constants.ESCAPEXML))) {
+            // "true" in any letter case, such as the "True" that FileFormatter writes, turns
+            // escaping on; "yes" or a missing value give false.
+            if ("true".Equals(FileWritingUtility.getSubString(formatTemplateString, Constants.ESCAPEXML), StringComparison.InvariantCultureIgnoreCase)) {
                 return true;
             }//if
             return false;
@@ -284,22 +284,22 @@ namespace SoltaLio.PartsWriterUtility {
             // to 2 and gives "parts_2.txt"; counter 2 gives "parts_3.txt". The second file
             // therefore carries the number 2. Any pattern other than an underscore returns the
             // name untouched.
-            String fileWithoutExt = "";
+            String fileWithoutExt = fileName;
             String ext = "";
             if (pattern == "_") {
-                // Only a name with exactly one dot is split; for any other name, both the base and
-                // the extension stay empty.
-                string[] filenNameParts = fileName.Split('.');
-                if (filenNameParts != null & filenNameParts.Length == 2) {
-                    fileWithoutExt = filenNameParts[0];
-                    ext = filenNameParts[1];
+                // The name is split at its last dot, the extension keeping the dot: "order.v1.txt"
+                // gives "order.v1_2.txt", and a name without a dot, "parts", gives "parts_2".
+                int extIndex = fileName.LastIndexOf('.');
+                if (extIndex >= 0) {
+                    fileWithoutExt = fileName.Substring(0, extIndex);
+                    ext = fileName.Substring(extIndex);
                 }
                 if (fileCounter == 0) {
 
-                    fileName = fileWithoutExt + "." + ext;
+                    fileName = fileWithoutExt + ext;
                 } else {
                     fileCounter++;
-                    fileName = fileWithoutExt + pattern + fileCounter.ToString() + "." + ext;
+                    fileName = fileWithoutExt + pattern + fileCounter.ToString() + ext;
                 }
             }
             return fileName;

@@ -4,6 +4,7 @@
  * life of the process.
  */
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 
 namespace SoltaLio.PartsWriterUtility {
@@ -21,8 +22,10 @@ namespace SoltaLio.PartsWriterUtility {
         /// <summary>
         /// Ids map as follows: 1 GenericXMLPartsFormatter, 2 GartavikPartsFormatter, 3
         /// GenericPartsFormatter, 4 CSPSPartsFormatter, 5 EPartsFormatter. Any other id returns
-        /// null and caches nothing.
+        /// null and caches nothing. One caller at a time, as requests sent together run on
+        /// threads of their own.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static IPartsFormatter getPartFormatter(int partFormatterId) {
             switch (partFormatterId) {
                 case 1:

@@ -87,7 +87,7 @@ namespace SoltaLio.PartsWriterUtility
 				partsInfoVector = new List<PartInfo>();
 				if (templateString.Length > 0)
 				{
-					System.IO.StreamReader sr = new System.IO.StreamReader(new MemoryStream (FileWritingUtility.GetEncoding(enCodeValue).GetBytes(templateString)));
+					System.IO.StreamReader sr = new System.IO.StreamReader(new MemoryStream (FileWritingUtility.GetEncoding(enCodeValue).GetBytes(templateString)), FileWritingUtility.GetEncoding(enCodeValue));
 					XmlReaderSettings settings = new XmlReaderSettings();
 					settings.IgnoreWhitespace = true;
 					settings.IgnoreComments = true;
@@ -121,9 +121,9 @@ namespace SoltaLio.PartsWriterUtility
 			}
 			catch (Exception ex)
 			{
-				// Errors, including PartsWriterException from endElement, are only written to the
-				// console, and the method returns whatever output had been set before the failure.
-				System.Console.Write(ex.Message);
+				// Errors, including PartsWriterException from endElement, are rethrown as
+				// PartsWriterException with their message, so no partial output is returned.
+				throw new PartsWriterException(ex.Message);
 			}
 			return specialTokenValueOut;
 		}
