@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Collections.Concurrent;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using System.Windows;
@@ -57,8 +59,8 @@ namespace SoltaLio
         // Attribute to form a Dictionary with service host corresponding to each OEM.
         private Dictionary<string, ServiceHost> serviceHostStorage = new Dictionary<string, ServiceHost>();
 
-        // Attribute to store response from the consumer thread
-        private string respFromNamedPipe;
+        // Attribute to store response from the consumer thread of each OEM
+        private ConcurrentDictionary<string, string> respFromNamedPipe = new ConcurrentDictionary<string, string>();
 
         // Attribute to manage request lock based on threads.
         private Thread thread;
@@ -66,8 +68,8 @@ namespace SoltaLio
         // logger attribute
         private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
-        // queue to store output from PollingLaunecEpcMonitor from named pipe
-        public Queue<string> queue = new Queue<string>();
+        // queue of each OEM to store output from PollingLaunecEpcMonitor from named pipe
+        public ConcurrentDictionary<string, Queue<string>> queue = new ConcurrentDictionary<string, Queue<string>>();
 
         // Service host exposing the Launch EPC named pipe endpoint.
         public ServiceHost WrapperHost { get; protected set; }
@@ -95,7 +97,7 @@ namespace SoltaLio
                 if (method.Equals(SoltaLioConstants.MONITOR_EPC, StringComparison.CurrentCultureIgnoreCase))
                 {
                     log.Debug("OEM Registration Check for" + request.getOemId());
-                    isOEMRegisted = launchEpcHandler.namedPipeConfiguration(SoltaLioConstants.LAUNCH_EPC_IS_OEM_REGISTERED_FUNCTION, request.getOemId(), null, null);
+                    string isOEMRegisted = launchEpcHandler.namedPipeConfiguration(SoltaLioConstants.LAUNCH_EPC_IS_OEM_REGISTERED_FUNCTION, request.getOemId(), null, null);
 
                     log.Debug("<-- isOEMRegisted -->" + isOEMRegisted);
 
@@ -106,7 +108,7 @@ namespace SoltaLio
                         if (!IsAppRunning(LAUNCHEPCADDRESS + "/" + request.getOemId()))
                         {
                             // check if Existing Configuration found for the OEM
-                            existingNamedPipeConfiguration = launchEpcHandler.namedPipeConfiguration(SoltaLioConstants.LAUNCH_EPC_GET_PARAMETER_FUNCTION, request.getOemId(), SoltaLioConstants.NAMEDPIPE_CONFIGURATON, null);
+                            string existingNamedPipeConfiguration = launchEpcHandler.namedPipeConfiguration(SoltaLioConstants.LAUNCH_EPC_GET_PARAMETER_FUNCTION, request.getOemId(), SoltaLioConstants.NAMEDPIPE_CONFIGURATON, null);
 
                             log.Debug("Existing Named Pipe configuration --> " + existingNamedPipeConfiguration);
 
@@ -121,14 +123,14 @@ namespace SoltaLio
                                 setPollingStarted(true);
 
                                 // Start Timeout Thread
-                                thread = new Thread(this.consumer);
+                                Thread thread = new Thread(this.consumer);
                                 thread.Name = request.getOemId() as String;
                                 log.Debug("Starting lock for Thread Name :: " + thread.Name);
                                 this.addToDict(thread.Name, thread);
                                 thread.Start();
                                 thread.Join();
 
-                                request.setLaunchEpcStatusResponse(respFromNamedPipe);
+                                request.setLaunchEpcStatusResponse(respFromNamedPipe[request.getOemId()]);
                             }
                             // if Existing Configuration found then create named pipe with existing OEM entry
                             else
@@ -140,14 +142,14 @@ namespace SoltaLio
                                 setPollingStarted(true);
 
                                 // Start Timeout Thread
-                                thread = new Thread(this.consumer);
+                                Thread thread = new Thread(this.consumer);
                                 thread.Name = request.getOemId() as String;
                                 log.Debug("Starting lock for Thread Name :: " + thread.Name);
                                 this.addToDict(thread.Name, thread);
                                 thread.Start();
                                 thread.Join();
 
-                                request.setLaunchEpcStatusResponse(respFromNamedPipe);
+                                request.setLaunchEpcStatusResponse(respFromNamedPipe[request.getOemId()]);
                             }
 
                         }
@@ -155,14 +157,14 @@ namespace SoltaLio
                         else if (serviceHostStorage.ContainsKey(request.getOemId()))
                         {
                             // Start Timeout Thread
-                            thread = new Thread(this.consumer);                            
+                            Thread thread = new Thread(this.consumer);                            
                             thread.Name = request.getOemId() as String;
                             log.Debug("Starting lock for Thread Name :: " + thread.Name);
                             this.addToDict(thread.Name, thread);                            
                             thread.Start();
                             thread.Join();
                            
-                            request.setLaunchEpcStatusResponse(respFromNamedPipe);                            
+                            request.setLaunchEpcStatusResponse(respFromNamedPipe[request.getOemId()]);                            
                         }
                         // in case polling is going on 
                         else
@@ -192,7 +194,7 @@ namespace SoltaLio
                             var host = serviceHostStorage[request.getOemId()];
                             serviceHostStorage.Remove(request.getOemId());
                             setPollingStarted(false);
-                            host.Close(new TimeSpan(1000));
+                            host.Close(TimeSpan.FromMilliseconds(1000));
                             log.Debug("Wrapper Host Closed");
 
                             request.setLaunchEpcStatusResponse("True");
@@ -208,7 +210,11 @@ namespace SoltaLio
                                 Thread thrLock = thr;
                                 lock (thrLock)
                                 {
-                                    queue.Enqueue("Polling process stopped");
+                                    Queue<string> oemQueue = queue.GetOrAdd(request.getOemId(), new Queue<string>());
+                                    lock (oemQueue)
+                                    {
+                                        oemQueue.Enqueue("Polling process stopped");
+                                    }
                                     Monitor.PulseAll(thr);
                                 }
                                 
@@ -251,14 +257,14 @@ namespace SoltaLio
         {
             StringBuilder response = new StringBuilder();
 
-            response.Append("<AirAxBridgeResponse Version = \"" + request.getVersion() + "\">\n");
+            response.Append("<AirAxBridgeResponse Version = \"" + System.Security.SecurityElement.Escape(request.getVersion()) + "\">\n");
 
             createCommonResponseParameters(response, request);
 
             response.Append("<ResponseDataArea>\n");
-            response.Append(" \t<Method>" + request.getMethod() + "</Method>\n");
+            response.Append(" \t<Method>" + System.Security.SecurityElement.Escape(request.getMethod()) + "</Method>\n");
             response.Append(" \t<ReturnValue>" + request.getLaunchEpcStatusResponse() + "</ReturnValue>\n");
-            response.Append("\t<Oem>"+request.getOemId()+"</Oem>\n");
+            response.Append("\t<Oem>"+System.Security.SecurityElement.Escape(request.getOemId())+"</Oem>\n");
             response.Append("</ResponseDataArea>\n");
 
             response.Append("</AirAxBridgeResponse>\n");
@@ -285,9 +291,9 @@ namespace SoltaLio
             createCommonResponseParameters(response, request);
 
             response.Append("<Fault>\n");
-            response.Append("\t<Method>" + request.getMethod() + "</Method>\n");
+            response.Append("\t<Method>" + System.Security.SecurityElement.Escape(request.getMethod()) + "</Method>\n");
             response.Append("\t<FaultCode>" + faultCode + "</FaultCode>\n");
-            response.Append("\t<FaultString>" + reponseString + "</FaultString>\n");
+            response.Append("\t<FaultString>" + System.Security.SecurityElement.Escape(reponseString) + "</FaultString>\n");
             response.Append("</Fault>\n");
 
             response.Append("</AirAxBridgeFault>\n");
@@ -348,14 +354,15 @@ namespace SoltaLio
             return Convert.ToString(request_xml);
         }
 
-        // this function is used to create or restart named pipe
+        // this function is used to create or restart named pipe, for one OEM at a time
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void createOrRestartNamedPipe(string oemId, bool isAlreadyCreated)
         {
             try
             {
                 log.Debug("Into createOrRestartNamedPipe() for OEM " + oemId);
 
-                launchEPCController = new LaunchEPCController(queue, threadPool);
+                launchEPCController = new LaunchEPCController(queue.GetOrAdd(oemId, new Queue<string>()), threadPool);
                 // Create the service host to get control values.
                 this.WrapperHost = new ServiceHost(launchEPCController);
 
@@ -434,13 +441,13 @@ namespace SoltaLio
         }
 
         /// <param name="sharedQueue"> sharedQueue </param>
-        public void setQueue(Queue<string> sharedQueue)
+        public void setQueue(ConcurrentDictionary<string, Queue<string>> sharedQueue)
         {
             this.queue = sharedQueue;
         }
 
-        /// <returns> Queue<string> </returns>
-        public Queue<string> getQueue()
+        /// <returns> ConcurrentDictionary<string, Queue<string>> </returns>
+        public ConcurrentDictionary<string, Queue<string>> getQueue()
         {
             return this.queue;
         }
@@ -465,12 +472,15 @@ namespace SoltaLio
                 log.Error(e.Message);
                 connection = false;
             }
+            ((IClientChannel)channel).Abort();
             return connection;
         }
 
         // this function is to block the thread as a consumer for each thread for each OEM with timeout.
         public void consumer()
         {
+            Thread thread = Thread.CurrentThread;
+            Queue<string> queue = this.queue.GetOrAdd(thread.Name, new Queue<string>());
             lock (thread)
             {
                 log.Debug("Start consuming for :: " + thread.Name);
@@ -478,21 +488,25 @@ namespace SoltaLio
             }
             log.Debug("lock ends");
 
+            lock (queue)
+            {
             if (!queue.Any())
             {
                 log.Debug("Writing Timeout Response");
-                respFromNamedPipe = "Request Timeout! No launch parameters received";
+                respFromNamedPipe[thread.Name] = "Request Timeout! No launch parameters received";
             }
             else
             {
-                respFromNamedPipe = FileWritingUtility.escapeXmlEntities(queue.Dequeue());
-                log.Debug("consuming : " + respFromNamedPipe);
+                respFromNamedPipe[thread.Name] = FileWritingUtility.escapeXmlEntities(queue.Dequeue());
+                log.Debug("consuming : " + respFromNamedPipe[thread.Name]);
             }            
+            }
 
         }
 
 
         // this function adds the thread of an OEM to the pool, replacing any earlier thread for that OEM.
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void addToDict(string threadName, Thread threadObject)
         {
             log.Debug("Adding " + threadName + " Thread to pool");

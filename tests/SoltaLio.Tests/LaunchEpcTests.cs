@@ -3,6 +3,8 @@
  * it, with the VelnoTix stand-in that Interaction.CreateObject finds beside the tests.
  */
 using System;
+using System.Linq;
+using System.Threading;
 using Xunit;
 
 namespace SoltaLio.Tests
@@ -80,6 +82,34 @@ namespace SoltaLio.Tests
         {
             string reply = TestSupport.Send("LAUNCHEPCMONITOR", "stopMonitorLaunchEPC", TestSupport.Param("oem", oem()));
             Assert.Equal("Polling is not started yet", TestSupport.ReturnValue(reply));
+        }
+
+        [Fact]
+        public void StopMonitorLaunchEpc_EchoesTheOemAsText()
+        {
+            string id = "R&D " + oem();
+            string reply = TestSupport.Send("LAUNCHEPCMONITOR", "stopMonitorLaunchEPC", TestSupport.Param("oem", id, true));
+            Assert.Equal(id, TestSupport.Xpath(reply, "/AirAxBridgeResponse/ResponseDataArea/Oem"));
+        }
+
+        /// <summary>
+        /// Monitor requests sent together, as IPS.exe runs them on threads of their own, for a
+        /// registered OEM and unregistered ones: each is answered for its own OEM.
+        /// </summary>
+        [Fact]
+        public void MonitorLaunchEpc_SentTogether_AnswersEachOemForItself()
+        {
+            string registered = oem();
+            send("RegisterOem", registered, TestSupport.Param("handler", "launch.exe"));
+            string[] replies = new string[100];
+            Thread[] threads = Enumerable.Range(0, replies.Length).Select(i => new Thread(() => replies[i] = TestSupport.Send("LAUNCHEPCMONITOR", "monitorLaunchEPC",
+                TestSupport.Param("oem", i % 2 == 0 ? registered : oem())))).ToArray();
+            Array.ForEach(threads, thread => thread.Start());
+            Array.ForEach(threads, thread => thread.Join());
+            for (int i = 0; i < replies.Length; i++)
+            {
+                Assert.Equal(i % 2 != 0, TestSupport.ReturnValue(replies[i]) == "OEM Not Registered");
+            }
         }
     }
 }

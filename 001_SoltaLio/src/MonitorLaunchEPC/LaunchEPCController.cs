@@ -50,9 +50,12 @@ namespace SoltaLio.MonitorLaunchEPC
         public void SendEPCParams(string epcParams)
         {
             // Clearing first keeps only the newest request, so a request not yet taken by a worker
-            // is lost.
+            // is lost. The queue is locked, as its worker reads it on another thread.
+            lock (getQueue())
+            {
             getQueue().Clear();
             getQueue().Enqueue(epcParams);
+            }
 
             // The lookup uses the lowercased text, so pool keys must be lowercase, while the
             // queued string keeps its case. A missing key makes the indexer below throw

@@ -16,7 +16,7 @@ namespace SoltaLio.WebServiceRequestor
     {
         /// <summary>
         /// Static lock object shared by all instances; it guards the counter and the dictionary
-        /// insert in both createRequest overloads.
+        /// insert in both createRequest overloads, and the lookup and removal in sendRequest.
         /// </summary>
         private static readonly object _object = new object();
         /// <summary>
@@ -56,11 +56,14 @@ namespace SoltaLio.WebServiceRequestor
         public void sendRequest(IWebServiceRequestor webServiceRequestor, int requestId)
         {
             AsyncRequest asyncRequest = null;
+            lock (_object)
+            {
             // An unknown or already-sent number leaves asyncRequest null, so nothing is sent and
             // no listener is told.
             requestList.TryGetValue(requestId, out asyncRequest);
             // Removing the entry before sending means each number is sent at most once.
             requestList.Remove(requestId);
+            }
             if (asyncRequest != null)
             {
                 webServiceRequestor.sendAsyncRequest(asyncRequest.method, asyncRequest.url, asyncRequest.xmlRequest,

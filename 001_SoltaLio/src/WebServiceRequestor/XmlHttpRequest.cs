@@ -357,8 +357,8 @@ namespace SoltaLio.WebServiceRequestor
                 // load up the request headers
                 foreach (KeyValuePair<string, string> pair in httpHeaders)
                 {
-                    // The name match is case-sensitive.
-                    if (pair.Key.Equals(CONTENT_TYPE))
+                    // The name match ignores case, as HTTP header names do.
+                    if (pair.Key.Equals(CONTENT_TYPE, StringComparison.OrdinalIgnoreCase))
                     {
                         contentType = pair.Value;
                         continue;
@@ -595,9 +595,10 @@ namespace SoltaLio.WebServiceRequestor
                 bool shouldThrowException = true;
                 // On port 7717, a failed send whose SOAPAction header matches PPL4, compared
                 // ignoring case, is turned into an empty 200 text/xml reply instead of an error.
-                if (httpRequestMessage.RequestUri.Port == 7717)
+                IEnumerable<string> soapActions;
+                if (httpRequestMessage.RequestUri.Port == 7717 && httpRequestMessage.Headers.TryGetValues("SOAPAction", out soapActions))
                 {
-                    foreach (string s in httpRequestMessage.Headers.GetValues("SOAPAction"))
+                    foreach (string s in soapActions)
                     {
 
                         if (PPL4.Equals(s, StringComparison.InvariantCultureIgnoreCase))
