@@ -34,6 +34,11 @@ namespace SoltaLio
         private IBsiRequestManager bsiAsyncRequestManager = null;
 
         /// <summary>
+        /// Failure of the thread of the last blocking call, thrown on to the caller after the join.
+        /// </summary>
+        private Exception bsiSyncRequestException = null;
+
+        /// <summary>
         /// Lazy method to create a ServiceRequestor.
         /// </summary>
         /// <returns>ServiceRequestor </returns>
@@ -74,9 +79,9 @@ namespace SoltaLio
             sb.Append("<AirAxBridgeFault>\n");
             createCommonResponseParameters(sb, request);
             sb.Append("<Fault>\n");
-            sb.Append("\t<Method>" + request.getMethod() + "</Method>\n");
+            sb.Append("\t<Method>" + System.Security.SecurityElement.Escape(request.getMethod()) + "</Method>\n");
             sb.Append("\t<FaultCode>" + faultCode + "</FaultCode>\n");
-            sb.Append("\t<FaultString>" + reponseString + "</FaultString>\n");
+            sb.Append("\t<FaultString>" + System.Security.SecurityElement.Escape(reponseString) + "</FaultString>\n");
             sb.Append("</Fault>\n");
             sb.Append("</AirAxBridgeFault>\n");
             return sb.ToString();
@@ -159,7 +164,7 @@ namespace SoltaLio
             }
             createCommonResponseParameters(sb, requestBean);
             sb.Append("<ResponseDataArea>\n");
-            sb.Append(" \t<ReturnValue>" + requestBean.getBsiResponse() + "</ReturnValue>\n");
+            sb.Append(" \t<ReturnValue>" + System.Security.SecurityElement.Escape(requestBean.getBsiResponse()) + "</ReturnValue>\n");
             sb.Append("</ResponseDataArea>\n");
             sb.Append("</AirAxBridgeResponse>\n");
 
@@ -248,7 +253,7 @@ namespace SoltaLio
             sb.Append("\t<Name>host</Name>\n");
             if (isBsiHostEncoded != null && isBsiHostEncoded.Equals(SoltaLioConstants.ENCODING_TYPE))
             {
-                sb.Append("<Value encoding =" + SoltaLioConstants.ENCODING_TYPE + ">" + ISUtility.getXpathValues(doc, SoltaLioConstants.BSI_HOST_EXPR) + "</Value>\n");
+                sb.Append("<Value encoding =\"" + SoltaLioConstants.ENCODING_TYPE + "\">" + ISUtility.getXpathValues(doc, SoltaLioConstants.BSI_HOST_EXPR) + "</Value>\n");
             }
             else
             {
@@ -259,7 +264,7 @@ namespace SoltaLio
             sb.Append("\t<Name>port</Name>\n");
             if (isBsiPortEncoded != null && isBsiPortEncoded.Equals(SoltaLioConstants.ENCODING_TYPE))
             {
-                sb.Append("<Value encoding =" + SoltaLioConstants.ENCODING_TYPE + ">" + ISUtility.getXpathValues(doc, SoltaLioConstants.BSI_PORT_EXPR) + "</Value>\n");
+                sb.Append("<Value encoding =\"" + SoltaLioConstants.ENCODING_TYPE + "\">" + ISUtility.getXpathValues(doc, SoltaLioConstants.BSI_PORT_EXPR) + "</Value>\n");
             }
             else
             {
@@ -267,11 +272,10 @@ namespace SoltaLio
             }
             sb.Append("</Parameter>\n");
             sb.Append("<Parameter>\n");
-            sb.Append("<Parameter>\n");
             sb.Append("\t<Name>jsonRequest</Name>\n");
             if (isJasonObjectEncoded != null && isJasonObjectEncoded.Equals(SoltaLioConstants.ENCODING_TYPE, StringComparison.InvariantCultureIgnoreCase))
             {
-                sb.Append("<Value encoding =" + SoltaLioConstants.ENCODING_TYPE + ">" + ISUtility.getXpathValues(doc, SoltaLioConstants.BSI_JSONREQUEST_EXPR) + "</Value>\n");
+                sb.Append("<Value encoding =\"" + SoltaLioConstants.ENCODING_TYPE + "\">" + ISUtility.getXpathValues(doc, SoltaLioConstants.BSI_JSONREQUEST_EXPR) + "</Value>\n");
             }
             else
             {
@@ -282,7 +286,7 @@ namespace SoltaLio
             sb.Append("\t<Name>timeOut</Name>\n");
             if (isTimeoutEncoded != null && isTimeoutEncoded.Equals(SoltaLioConstants.ENCODING_TYPE, StringComparison.InvariantCultureIgnoreCase))
             {
-                sb.Append("<Value encoding =" + SoltaLioConstants.ENCODING_TYPE + ">" + ISUtility.getXpathValues(doc, SoltaLioConstants.BSI_TIMEOUT_EXPR) + "</Value>\n");
+                sb.Append("<Value encoding =\"" + SoltaLioConstants.ENCODING_TYPE + "\">" + ISUtility.getXpathValues(doc, SoltaLioConstants.BSI_TIMEOUT_EXPR) + "</Value>\n");
             }
             else
             {
@@ -290,8 +294,8 @@ namespace SoltaLio
             }
             sb.Append("</Parameter>\n");
             sb.Append("</Parameters>\n");
-            sb.Append("</AirAxBridgeRequest>\n");
             sb.Append("</RequestDataArea>\n");
+            sb.Append("</AirAxBridgeRequest>\n");
             return sb.ToString();
 
         }
@@ -319,6 +323,7 @@ namespace SoltaLio
                     sendBsiSyncRequestThread(jsonRequest, host, port, timeOut, lookupMethod);
                 }); // end of Thread.
 
+                bsiSyncRequestException = null;
                 myThread.Start();
                 myThread.Join();
 
@@ -329,6 +334,10 @@ namespace SoltaLio
                 log.Error("BsiHandler.sendRequest exception caught : " + e.Message);
             }
 
+            if (bsiSyncRequestException != null)
+            {
+                throw bsiSyncRequestException;
+            }
             return getBsiResponse();
         }
 
@@ -349,6 +358,7 @@ namespace SoltaLio
             catch (Exception e)
             {
                 log.Error("BsiHandler.sendBsiSyncRequestThread exception caught : " + e.Message);
+                bsiSyncRequestException = e;
             }
         }
 

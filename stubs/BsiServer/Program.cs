@@ -83,8 +83,8 @@ namespace BsiServer
                 string[] f = part.Split('|');
                 if (("s" + f[0]).Equals(query))
                 {
-                    // The parser opens a branch at every other line starting with "S" or "$B", so
-                    // each branch has "$B" and one "S" line; the other tags start with a small "s".
+                    // The parser opens a branch at each "$B" line; the tags after it are read in
+                    // any letter case.
                     reply.AddRange(new string[] { "$B " + f[1], "SE " + f[2], "sI " + f[3], "sB " + f[4], "sC " + f[5],
                         "sS " + f[6], "sP " + f[7], "sO " + f[8], "sZ " + f[9], "sD " + f[10], "sA " + f[11], "PU " + f[12] });
                 }

@@ -102,7 +102,7 @@ namespace SoltaLio.Bsi.client
                 
                 BsiAsyncRequest bsiAsyncRequest = new BsiAsyncRequest(request, host, port, timeOut, requestId, lookupMethod);
                 requestList.Add(requestId,bsiAsyncRequest);
-            } catch (System.Threading.ThreadAbortException ex)
+            } catch (Exception ex)
             {
                 log.Error(ex.Message);
             }

@@ -203,13 +203,13 @@ namespace SoltaLio.Bsi.client
                             log.Debug("Item " + itemCount.ToString() + " : " + this.bsiExcMessages["105"]);
                             throw new BsiTransportException(105, "Item " + itemCount.ToString() + " : " + this.bsiExcMessages["105"]);
                         }
-                        else if (!p.getPicklistDetailIdentifier().Substring(p.getPicklistDetailIdentifier().IndexOf(" ") + 1).Equals(request.getPicklistIdentifier().Substring(p.getPicklistDetailIdentifier().IndexOf(" ") + 1)))
+                        else if (!p.getPicklistDetailIdentifier().Substring(p.getPicklistDetailIdentifier().IndexOf(" ") + 1).Equals(request.getPicklistIdentifier().Substring(request.getPicklistIdentifier().IndexOf(" ") + 1)))
                         {
                             // Reached when the text after the first space in the detail identifier
-                            // differs from the picklist identifier read from that same offset.
-                            // Picklist "01 P100" and detail "02 P100" both compare "P100" from
-                            // index 3 and pass; detail "02 P200" fails with 106. Without a space
-                            // the offset is 0 and the whole strings are compared.
+                            // differs from the text after the first space in the picklist
+                            // identifier. Picklist "1 P100" and detail "10 P100" both compare
+                            // "P100" and pass; detail "02 P200" fails with 106. Without a space
+                            // the whole string is compared.
                             log.Debug("Item " + itemCount.ToString() + " : " + this.bsiExcMessages["106"]);
                             throw new BsiTransportException(106, "Item " + itemCount.ToString() + " : " + this.bsiExcMessages["106"]);
                         }

@@ -136,10 +136,11 @@ namespace SoltaLio.Bsi.client
         }
 
         /// <summary>
-        /// Start positions come from lines beginning with "S" or "$B". The flag newBranch flips on
-        /// every such line, so the first, third, fifth and later matches are recorded as starts
-        /// into an array of branchSize entries. Each branch then covers the lines from its start up
-        /// to the next start, and the last runs to the end of the reply.
+        /// Start positions come from lines beginning with "S" or "$B". Every "$B" line is recorded
+        /// as a start, and the first "S" line only when no start came before it, so a reply without
+        /// "$B" headers gives one branch; the array holds branchSize entries. Each branch then
+        /// covers the lines from its start up to the next start, and the last runs to the end of
+        /// the reply.
         /// </summary>
         private List<core.BsiPartInquiryBranch> parseBranchResponse(System.Collections.Generic.List<string> response, int branchSize, core.BsiRequest request)
         {
@@ -154,12 +155,12 @@ namespace SoltaLio.Bsi.client
                 {
                     if (response[i].StartsWith("S") || response[i].StartsWith("$B"))
                     {
-                        if (newBranch)
+                        if (newBranch || response[i].StartsWith("$B"))
                         {
                             index[j] = i;
                             j++;
                         }
-                        newBranch = !newBranch;
+                        newBranch = false;
                     }
                 }
             }

@@ -2,8 +2,8 @@
  * Sends one request over TCP and collects the reply lines. send parses the port, then calls
  * getSocketConnection, writeRequestInputLines and getBsiResponse in that order on the same socket
  * field. Those steps connect with timeouts, write each line followed by a newline, then read lines
- * until "QUIT" or end of stream and close the socket. Every failure becomes a
- * BsiTransportException whose numeric code selects a message from the shared table.
+ * until "QUIT" or end of stream and close the socket, which is then replaced by a new one. Every
+ * failure becomes a BsiTransportException whose numeric code selects a message from the shared table.
  */
 using log4net;
 using System;
@@ -27,8 +27,8 @@ namespace SoltaLio.Bsi.client
         public static string PICKLIST = "PICKLIST";
 
         /// <summary>
-        /// Created once with the object and closed by getBsiResponse after each reply; setSocket
-        /// lets a caller supply a different socket.
+        /// Created with the object, closed by getBsiResponse after each reply and replaced by a new
+        /// one for the next request; setSocket lets a caller supply a different socket.
         /// </summary>
         private Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
         private core.BsiResponse bsiResponse;
@@ -183,6 +183,7 @@ namespace SoltaLio.Bsi.client
                 try
                 {
                     socket.Close();
+                    socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                 }
                 catch (Exception e)
                 {

@@ -59,7 +59,7 @@ namespace SoltaLio.Bsi.core
             string text = "BsiPartInquiryResponse[{version:" + this.version + ",acknowledge:" + this.acknowledge;
             if (this.bsiPartInquiryBranches != null && this.bsiPartInquiryBranches.Count > 0)
             {
-                text = text + ", bsiPartInquiryBranches:" + Convert.ToString(this.bsiPartInquiryBranches);
+                text = text + ", bsiPartInquiryBranches:" + "[" + string.Join(", ", this.bsiPartInquiryBranches.ConvertAll(b => b.toString())) + "]";
             }
 
             text += "}]";

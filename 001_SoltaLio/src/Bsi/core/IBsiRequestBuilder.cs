@@ -21,10 +21,10 @@ namespace SoltaLio.Bsi.core
         public static Dictionary<string, string> bsiMessages = new Dictionary<string, string>()
         {
             { "101", "is.bsi.client.error.missing.host" },
-            { "102", " is.bsi.client.error.missing.version" },
+            { "102", "is.bsi.client.error.missing.version" },
             { "103", "is.bsi.client.error.missing.picklist.identifier" },
             { "104", "is.bsi.client.error.missing.picklist.branch" },
-            { "105", " is.bsi.client.error.missing.picklist.detailIdentifier" },
+            { "105", "is.bsi.client.error.missing.picklist.detailIdentifier" },
             { "106", "is.bsi.client.error.unmatched.picklist.detailIdentifier" },
             { "107", "is.bsi.client.error.missing.picklist.itemNumber" },
             { "108", "is.bsi.client.error.missing.picklist.itemQuantity" },
