@@ -5,6 +5,7 @@
  * fields back at the start of a reply or fault body.
  */
 using System;
+using System.Security;
 using System.Text;
 using System.Xml;
 using SoltaLio.Domain;
@@ -43,8 +44,7 @@ namespace SoltaLio
         }
         /// <summary>
         /// Writes Sender, ReferenceID, an optional TabID, CreationDateTime and
-        /// RequesterLocalConnection as XML elements. Values are appended as they are, without
-        /// escaping.
+        /// RequesterLocalConnection as XML elements. Values are escaped as XML text.
         /// </summary>
         public void createCommonResponseParameters(StringBuilder stringBuilder, RequestBean requestBean)
         {
@@ -52,17 +52,17 @@ namespace SoltaLio
             {
                 throw new Exception("StringBuilder and requestBean must not be null");
             }
-            stringBuilder.Append("<Sender>" + requestBean.getSender() + "</Sender>\n");
-            stringBuilder.Append("<ReferenceID>" + requestBean.getReferenceID() + "</ReferenceID>\n");
+            stringBuilder.Append("<Sender>" + SecurityElement.Escape(requestBean.getSender()) + "</Sender>\n");
+            stringBuilder.Append("<ReferenceID>" + SecurityElement.Escape(requestBean.getReferenceID()) + "</ReferenceID>\n");
 
             // TabID is left out entirely when it is null or only whitespace. The other elements
             // are always written.
             if (requestBean.getTabId() != null && !requestBean.getTabId().Trim().Equals(""))
             {
-                stringBuilder.Append("<TabID>" + requestBean.getTabId() + "</TabID>\n");
+                stringBuilder.Append("<TabID>" + SecurityElement.Escape(requestBean.getTabId()) + "</TabID>\n");
             }
 
-            stringBuilder.Append("<CreationDateTime>" + requestBean.getCreationDateTime() + "</CreationDateTime>\n");
+            stringBuilder.Append("<CreationDateTime>" + SecurityElement.Escape(requestBean.getCreationDateTime()) + "</CreationDateTime>\n");
 
             // A null or empty local connection is written as the literal text "null", so the
             // element is never empty.
@@ -72,7 +72,7 @@ namespace SoltaLio
             }
             else
             {
-                stringBuilder.Append("<RequesterLocalConnection>" + requestBean.getLocalConnection() + "</RequesterLocalConnection>\n");
+                stringBuilder.Append("<RequesterLocalConnection>" + SecurityElement.Escape(requestBean.getLocalConnection()) + "</RequesterLocalConnection>\n");
             }
         }
         /// <summary>

@@ -9,6 +9,7 @@
 using System;
 using System.Diagnostics;
 using System.Reflection;
+using System.Security;
 using System.Text;
 using System.Xml;
 using log4net;
@@ -163,10 +164,10 @@ namespace SoltaLio
         public string createResponse(IPSRequestBean request, string responseMsg)
         {
             StringBuilder builder = new StringBuilder();
-            builder.Append("<AirAxBridgeResponse Version = \"" + request.getVersion() + "\">\n");
+            builder.Append("<AirAxBridgeResponse Version = \"" + SecurityElement.Escape(request.getVersion()) + "\">\n");
             createCommonResponseParameters(builder, request);
             builder.Append("<ResponseDataArea>\n");
-            builder.Append(" \t<Method>" + request.getMethod() + "</Method>\n");
+            builder.Append(" \t<Method>" + SecurityElement.Escape(request.getMethod()) + "</Method>\n");
             builder.Append(" \t<ReturnValue>" + responseMsg + "</ReturnValue>\n");
             builder.Append("</ResponseDataArea>\n");
             builder.Append("</AirAxBridgeResponse>\n");
@@ -187,9 +188,9 @@ namespace SoltaLio
             builder.Append("<AirAxBridgeFault>\n");
             createCommonResponseParameters(builder, request);
             builder.Append("<Fault>\n");
-            builder.Append("\t<Method>" + request.getMethod() + "</Method>\n");
+            builder.Append("\t<Method>" + SecurityElement.Escape(request.getMethod()) + "</Method>\n");
             builder.Append("\t<FaultCode>" + faultCode + "</FaultCode>\n");
-            builder.Append("\t<FaultString>" + reponseString + "</FaultString>\n");
+            builder.Append("\t<FaultString>" + SecurityElement.Escape(reponseString) + "</FaultString>\n");
             builder.Append("</Fault>\n");
             builder.Append("</AirAxBridgeFault>\n");
             return builder.ToString();

@@ -193,6 +193,7 @@ namespace SoltaLio
             catch (Exception e)
             {
                 log.Error("ISUtility::SerializeObjectToStringXml exception caught::" + e.Message);
+                throw;
             }
             return serializedXml;
         }
@@ -352,7 +353,7 @@ namespace SoltaLio
             {
                 string timestamp = DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss");
                 // A closed console has no window handle; then nothing is appended.
-                if (debugForm.IsHandleCreated && debugForm.InvokeRequired)
+                if (debugForm.IsHandleCreated)
                 {
                     debugForm.AppendText("\n" + timestamp + " [] " + message);
                 }
@@ -408,6 +409,7 @@ namespace SoltaLio
                     }
                     else
                     {
+                        retVal.Append(c);
                         start++;
                     }
 

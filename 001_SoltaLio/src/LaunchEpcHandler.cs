@@ -5,6 +5,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Security;
 using System.Text;
 using System.Xml;
 
@@ -48,9 +49,9 @@ namespace SoltaLio
             faultDocument.Append("<AirAxBridgeFault>\n");
             createCommonResponseParameters(faultDocument, request);
             faultDocument.Append("<Fault>\n");
-            faultDocument.Append("\t<Method>" + request.getMethod() + "</Method>\n");
+            faultDocument.Append("\t<Method>" + SecurityElement.Escape(request.getMethod()) + "</Method>\n");
             faultDocument.Append("\t<FaultCode>" + faultCode + "</FaultCode>\n");
-            faultDocument.Append("\t<FaultString>" + reponseString + "</FaultString>\n");
+            faultDocument.Append("\t<FaultString>" + SecurityElement.Escape(reponseString) + "</FaultString>\n");
             faultDocument.Append("</Fault>\n");
             faultDocument.Append("</AirAxBridgeFault>\n");
             return faultDocument.ToString();
@@ -216,12 +217,12 @@ namespace SoltaLio
         {
             XmlDocument requestDocument = getDocumentFromRequest(requestData);
             StringBuilder launcEpcResponse = new StringBuilder();
-            launcEpcResponse.Append("<AirAxBridgeResponse Version = \"" + request.getVersion() + "\">\n");
+            launcEpcResponse.Append("<AirAxBridgeResponse Version = \"" + SecurityElement.Escape(request.getVersion()) + "\">\n");
             createCommonResponseParameters(launcEpcResponse, request);
             launcEpcResponse.Append("<ResponseDataArea>\n");
             if (request.getLaunchEpcResponse() != null)
             {
-                launcEpcResponse.Append(" \t<ReturnValue>" + request.getLaunchEpcResponse().Trim() + "</ReturnValue>\n");
+                launcEpcResponse.Append(" \t<ReturnValue>" + SecurityElement.Escape(request.getLaunchEpcResponse().Trim()) + "</ReturnValue>\n");
             }
             else
             {

@@ -10,6 +10,7 @@ using log4net;
 using SoltaLio.Domain;
 using System;
 using System.Linq;
+using System.Security;
 using System.Text;
 using System.Xml;
 using System.Reflection;
@@ -37,7 +38,7 @@ namespace SoltaLio
 
         /// <summary>
         /// A null request is replaced by an empty bean, so the common parameters and the method
-        /// element can still be written. The fault text and code go into the XML exactly as given.
+        /// element can still be written. The method and the fault text are escaped as XML text.
         /// </summary>
         public override String createFault(RequestBean request, String reponseString, String faultCode)
        {
@@ -49,9 +50,9 @@ namespace SoltaLio
 
             createCommonResponseParameters(buf, request);
             buf.Append("<Fault>\n");
-            buf.Append("\t<Method>" + request.getMethod() + "</Method>\n");
+            buf.Append("\t<Method>" + SecurityElement.Escape(request.getMethod()) + "</Method>\n");
             buf.Append("\t<FaultCode>" + faultCode + "</FaultCode>\n");
-            buf.Append("\t<FaultString>" + reponseString + "</FaultString>\n");
+            buf.Append("\t<FaultString>" + SecurityElement.Escape(reponseString) + "</FaultString>\n");
             buf.Append("</Fault>\n");
 
             buf.Append("</AirAxBridgeFault>\n");
@@ -142,7 +143,7 @@ namespace SoltaLio
         public String createResponse(LicAxRequestBean request)
         {
             StringBuilder buf = new StringBuilder();
-            buf.Append("<AirAxBridgeResponse Version = \"" + request.getVersion() + "\">\n");
+            buf.Append("<AirAxBridgeResponse Version = \"" + SecurityElement.Escape(request.getVersion()) + "\">\n");
 
             createCommonResponseParameters(buf, request);
             buf.Append("<ResponseDataArea>\n");

@@ -165,6 +165,7 @@ namespace SoltaLio
                 AuthenticationDialog ad = new AuthenticationDialog(proxyString, StringsResources);
                 ad.ShowDialog();
                 authenticationResult = ad.getResults();
+                ad.Dispose();
             }
             );
             t.SetApartmentState(System.Threading.ApartmentState.STA);

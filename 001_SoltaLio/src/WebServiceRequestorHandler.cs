@@ -13,6 +13,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Security;
 using System.Text;
 using System.Threading;
 using System.Xml;
@@ -76,9 +77,9 @@ namespace SoltaLio
             sb.Append("<AirAxBridgeFault>\n");
             createCommonResponseParameters(sb, request);
             sb.Append("<Fault>\n");
-            sb.Append("\t<Method>" + request.getMethod() + "</Method>\n");
+            sb.Append("\t<Method>" + SecurityElement.Escape(request.getMethod()) + "</Method>\n");
             sb.Append("\t<FaultCode>" + faultCode + "</FaultCode>\n");
-            sb.Append("\t<FaultString>" + reponseString + "</FaultString>\n");
+            sb.Append("\t<FaultString>" + SecurityElement.Escape(reponseString) + "</FaultString>\n");
             sb.Append("</Fault>\n");
             sb.Append("</AirAxBridgeFault>\n");
             return sb.ToString();
@@ -140,10 +141,10 @@ namespace SoltaLio
         public string createResponse(WebServiceRequestorBean requestBean)
         {
             StringBuilder sb = new StringBuilder();
-            sb.Append("<AirAxBridgeResponse Version = \"" + requestBean.getVersion() + "\">\n");
+            sb.Append("<AirAxBridgeResponse Version = \"" + SecurityElement.Escape(requestBean.getVersion()) + "\">\n");
             createCommonResponseParameters(sb, requestBean);
             sb.Append("<ResponseDataArea>\n");
-            sb.Append(" \t<ReturnValue>" + requestBean.getWebServiceRequestorResponse() + "</ReturnValue>\n");
+            sb.Append(" \t<ReturnValue>" + SecurityElement.Escape(requestBean.getWebServiceRequestorResponse()) + "</ReturnValue>\n");
             sb.Append("</ResponseDataArea>\n");
             sb.Append("</AirAxBridgeResponse>\n");
             return sb.ToString();

@@ -188,5 +188,39 @@ namespace SoltaLio.Tests
         {
             Assert.Equal(407, (int)throughProxy(new NetworkCredential(), false)["responseCode"]);
         }
+
+        [Fact]
+        public void SendRequest_ReplyWithMarkupComesBackAsText()
+        {
+            Assert.Equal("POST  <a>1 &amp; 2</a>", (string)wsr("sendRequest", url, "POST", "<a>1 &amp; 2</a>")["responseText"]);
+        }
+
+        private const string credentialsKey = @"HKEY_CURRENT_USER\Software\Dortatro Business Solutions\ProxySettings";
+
+        [Fact]
+        public void Proxy407_DialogSignInStoresThePasswordProtected()
+        {
+            Assert.Equal("through proxy", (string)throughProxy(new NetworkCredential(), true)["responseText"]);
+            string stored = Encoding.UTF8.GetString(Convert.FromBase64String((string)Microsoft.Win32.Registry.GetValue(credentialsKey, "Credentials", null)));
+            Assert.DoesNotContain("secret", stored);
+            Assert.Equal("secret", ProxyStorage.ReadCredentials().Password);
+
+            // A value saved before, Base64 of the plain text, is still read.
+            Microsoft.Win32.Registry.SetValue(credentialsKey, "Credentials", Convert.ToBase64String(Encoding.UTF8.GetBytes("user:old:pw")));
+            Assert.Equal("old:pw", ProxyStorage.ReadCredentials().Password);
+        }
+
+        [Fact]
+        public void LegacyPasswordWithColon_IsMigratedWhole()
+        {
+            using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Dortatro Business Solutions\ProxySettings"))
+            {
+                key.DeleteValue("Credentials", false);
+                key.CreateSubKey("ISActiveX").SetValue("ProxySettings", "host=proxy|auth=" + Convert.ToBase64String(Encoding.UTF8.GetBytes("user:pa:ss")));
+            }
+            Assert.Equal("pa:ss", ProxyStorage.ReadCredentials().Password);
+            // The second read finds what the migration saved.
+            Assert.Equal("pa:ss", ProxyStorage.ReadCredentials().Password);
+        }
     }
 }

@@ -1,11 +1,12 @@
 /*
  * Keeps one proxy user name and password per Windows user under a current-user registry value,
- * stored as Base64 of "user:password". ReadCredentials decodes that value. If the key exists but
- * has no such value, it falls back to LegacyLoad and writes the result back through
- * SaveCredentials, so the migration runs once. LegacyLoad checks an XML settings file first and
- * then an older registry value, and both hand their text to LegacyConvertFromString. Every failure
- * is logged and swallowed, so callers get an empty or partly filled credential rather than an
- * exception.
+ * stored as Base64 of "user:password" protected for that user by the data protection API (a value
+ * saved before as Base64 of the plain text is still read). ReadCredentials decodes that value. If
+ * the key exists but has no such value, it falls back to LegacyLoad and writes the result back
+ * through SaveCredentials, so the migration runs once. LegacyLoad checks an XML settings file first
+ * and then an older registry value, and both hand their text to LegacyConvertFromString. Every
+ * failure is logged and swallowed, so callers get an empty or partly filled credential rather than
+ * an exception.
  */
 using log4net;
 using Microsoft.Win32;
@@ -14,6 +15,7 @@ using System.Configuration;
 using System.Linq;
 using System.Net;
 using System.Reflection;
+using System.Security.Cryptography;
 using System.Text;
 
 namespace SoltaLio.Proxy
@@ -54,9 +56,18 @@ namespace SoltaLio.Proxy
                         string encodedCredentials = baseKey.GetValue(CREDENTIALS_REGISTRY_VALUE_CREDENTIALS, "").ToString();
                         if (!string.IsNullOrWhiteSpace(encodedCredentials))
                         {
+                            byte[] storedCredentials = Convert.FromBase64String(encodedCredentials);
+                            try
+                            {
+                                storedCredentials = ProtectedData.Unprotect(storedCredentials, null, DataProtectionScope.CurrentUser);
+                            }
+                            catch (CryptographicException)
+                            {
+                                // Saved before the password was protected: Base64 of the plain text.
+                            }
                             // Splitting into at most two parts keeps colons inside the password:
                             // "user:pa:ss" gives user name "user" and password "pa:ss".
-                            string[] parts = Encoding.UTF8.GetString(Convert.FromBase64String(encodedCredentials)).Split(new char[] { ':' }, 2);
+                            string[] parts = Encoding.UTF8.GetString(storedCredentials).Split(new char[] { ':' }, 2);
                             if (parts.Length > 0)
                             {
                                 credentials.UserName = parts[0];
@@ -95,8 +106,8 @@ namespace SoltaLio.Proxy
         }
 
         /// <summary>
-        /// A blank user name writes an encoded empty value, and ReadCredentials later skips that as
-        /// whitespace, leaving an empty credential.
+        /// A blank user name writes a protected empty value, and ReadCredentials later reads that
+        /// back as an empty credential.
         /// </summary>
         public static void SaveCredentials(NetworkCredential credentials)
         {
@@ -117,7 +128,7 @@ namespace SoltaLio.Proxy
                 }
                 if (serializedCredentials != null)
                 {
-                    string encodedCredentials = Convert.ToBase64String(Encoding.UTF8.GetBytes(serializedCredentials));
+                    string encodedCredentials = Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(serializedCredentials), null, DataProtectionScope.CurrentUser));
 
                     RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64);
                     // CreateSubKey opens the key or creates it if missing, so the first save needs
@@ -208,7 +219,7 @@ namespace SoltaLio.Proxy
                         // The value is cut from the whole row rather than taken from the '='
                         // split, so trailing '=' Base64 padding survives.
                         string b64Encoded = rows[i].Substring("auth=".Length);
-                        string[] parts = Encoding.UTF8.GetString(Convert.FromBase64String(b64Encoded)).Split(':');
+                        string[] parts = Encoding.UTF8.GetString(Convert.FromBase64String(b64Encoded)).Split(new char[] { ':' }, 2);
                         if (parts.Length > 0)
                         {
                             credentials.UserName = parts[0];
