@@ -198,6 +198,7 @@ namespace SoltaLio.WebServiceRequestor
                 AuthenticationDialog authDialog = new AuthenticationDialog(proxyName, XmlHttpRequest.StringsResources, username, password);
                 authDialog.ShowDialog();
                 authDialogResult = authDialog.getResults();
+                authDialog.Dispose();
             });
             t.SetApartmentState(ApartmentState.STA);
             t.IsBackground = true;
