@@ -41,12 +41,6 @@ namespace SoltaLio
         // flag to determine that continue polling or not
         public bool isPollingStarted;
 
-        // Attribute to store Existing Configuration against OEM stored in Config File
-        private string existingNamedPipeConfiguration;
-
-        // Attribure to store OEM is OEM registered with LaunchEPC staus result.
-        private string isOEMRegisted;
-
         // creating or opening a new namedpipe.
         private System.ServiceModel.NetNamedPipeBinding binding;
 
@@ -61,9 +55,6 @@ namespace SoltaLio
 
         // Attribute to store response from the consumer thread of each OEM
         private ConcurrentDictionary<string, string> respFromNamedPipe = new ConcurrentDictionary<string, string>();
-
-        // Attribute to manage request lock based on threads.
-        private Thread thread;
 
         // logger attribute
         private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);

@@ -87,7 +87,8 @@ namespace SoltaLio.PartsWriterUtility
 				partsInfoVector = new List<PartInfo>();
 				if (templateString.Length > 0)
 				{
-					System.IO.StreamReader sr = new System.IO.StreamReader(new MemoryStream (FileWritingUtility.GetEncoding(enCodeValue).GetBytes(templateString)), FileWritingUtility.GetEncoding(enCodeValue));
+					Encoding encoding = FileWritingUtility.GetEncoding(enCodeValue);
+					System.IO.StreamReader sr = new System.IO.StreamReader(new MemoryStream (encoding.GetBytes(templateString)), encoding);
 					XmlReaderSettings settings = new XmlReaderSettings();
 					settings.IgnoreWhitespace = true;
 					settings.IgnoreComments = true;
