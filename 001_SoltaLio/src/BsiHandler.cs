@@ -26,7 +26,7 @@ namespace SoltaLio
         /// <summary>
         /// Object to delegate blocking calls to.
         /// </summary>
-        private IBsiServiceRequestor bsiRequestor = null;
+        private IBsiServiceRequestor bsiServiceRequestor = null;
 
         /// <summary>
         /// Object to delegate async calls to.
@@ -44,12 +44,12 @@ namespace SoltaLio
         /// <returns>ServiceRequestor </returns>
         private IBsiServiceRequestor getBsiServiceRequestor()
         {
-            if (bsiRequestor == null)
+            if (bsiServiceRequestor == null)
             {
-                bsiRequestor = new BsiServiceRequestor();
+                bsiServiceRequestor = new BsiServiceRequestor();
             }
 
-            return bsiRequestor;
+            return bsiServiceRequestor;
         }
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace SoltaLio
         /// on bsi async requestor calls.
         /// </summary>
         /// <returns>RequestManager </returns>
-        private IBsiRequestManager getBsiAsynchRequestManager()
+        private IBsiRequestManager getBsiAsyncRequestManager()
         {
             if (bsiAsyncRequestManager == null)
             {
@@ -130,7 +130,7 @@ namespace SoltaLio
                 }
                 else
                 {
-                    response = createFault(requestBean, "BsiHandler processRequest unable to handle method named '" + methodName + "'", "500");
+                    response = createFault(requestBean, "BsiHandler processRequest unable to handle method named '" + methodName + "'", SoltaLioConstants.ERROR_CODE_500);
                 }
 
                 log.Debug("BsiHandler.processRequest() exit");
@@ -138,7 +138,7 @@ namespace SoltaLio
             catch (Exception e)
             {
                 log.Error("Error in BsiHandler " + e.Message);
-                response = createFault(requestBean, e.Message, "500");
+                response = createFault(requestBean, e.Message, SoltaLioConstants.ERROR_CODE_500);
             }
             ISUtility.LogToConsole(response);
             return response;
@@ -149,9 +149,9 @@ namespace SoltaLio
         /// Create a response message
         /// </summary>
         /// <param name="requestBean"></param>
-        /// <param name="filename"></param>
+        /// <param name="requestData"></param>
         /// <returns>String of request.</returns>
-        public string createResponse(BsiRequestBean requestBean, string filename)
+        public string createResponse(BsiRequestBean requestBean, string requestData)
         {
             StringBuilder sb = new StringBuilder();
             if (string.IsNullOrEmpty(requestBean.getVersion()))
@@ -239,11 +239,11 @@ namespace SoltaLio
         /// Log a BsiRequest message
         /// </summary>
         /// <param name="requestBean"></param>
-        /// <param name="filename"></param>
+        /// <param name="requestData"></param>
         /// <returns>String of request.</returns>
-        public string logBsiRequest(BsiRequestBean requestBean, string filename)
+        public string logBsiRequest(BsiRequestBean requestBean, string requestData)
         {
-            XmlDocument doc = getDocumentFromRequest(filename);
+            XmlDocument doc = getDocumentFromRequest(requestData);
             StringBuilder sb = new StringBuilder();
             sb.Append("<AirAxBridgeRequest Version = \"" + requestBean.getVersion() + "\">\n");
             createCommonResponseParameters(sb, requestBean);
@@ -381,7 +381,7 @@ namespace SoltaLio
         /// <param name="lookupMethod">the method to look up.</param>
         public int sendAsyncBsiRequest(string jsonRequest, string host, string port, int timeOut, string lookupMethod)
         {
-            int requestId = getBsiAsynchRequestManager().getRequestId();
+            int requestId = getBsiAsyncRequestManager().getRequestId();
             try
             {
                 log.Debug("BsiHandler.sendAsyncBsiRequest enter ");
@@ -391,8 +391,8 @@ namespace SoltaLio
                 // Send to BSI in a thread, get a request is, the add the request to the async manager.
                 Thread aThread = new Thread(delegate ()
                 {
-                    getBsiAsynchRequestManager().createRequest(jsonRequest, host, port, timeOut, lookupMethod, requestId);
-                    getBsiAsynchRequestManager().sendBsiRequest(new BsiRequestor(), requestId);
+                    getBsiAsyncRequestManager().createRequest(jsonRequest, host, port, timeOut, lookupMethod, requestId);
+                    getBsiAsyncRequestManager().sendBsiRequest(new BsiRequestor(), requestId);
                 }); // End of thread.
                 aThread.Start();
 

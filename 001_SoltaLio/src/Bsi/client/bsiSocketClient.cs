@@ -49,13 +49,13 @@ namespace SoltaLio.Bsi.client
             log.Debug("BsiSocketClient.send() enter");
 
             List<string> bsiResult = new List<string>();
-            int port_;
+            int portNumber;
 
             try
             {
                 // A null port, a non-numeric port such as "80a", or a value beyond int range is
                 // reported as code 121 before any connection is attempted.
-                port_ = int.Parse(port);
+                portNumber = int.Parse(port);
             }
             catch (Exception)
             {
@@ -64,7 +64,7 @@ namespace SoltaLio.Bsi.client
 
             try
             {
-                getSocketConnection(host, port_, timeout);
+                getSocketConnection(host, portNumber, timeout);
                 writeRequestInputLines(message);
                 bsiResult = getBsiResponse();
             }

@@ -29,9 +29,9 @@ namespace SoltaLio.Bsi.core
         /// </summary>
         private string lookupMethodName;
 
-        public BsiAsyncRequest(BsiRequest bsiRequest, string host, string port, int timeOut, int iD, string lookupMethodName)
+        public BsiAsyncRequest(BsiRequest bsiRequest, string host, string port, int timeOut, int id, string lookupMethodName)
         {
-            this.ID = iD;
+            this.ID = id;
             this.bsiRequest = bsiRequest;
             this.host = host;
             this.port = port;
@@ -74,9 +74,9 @@ namespace SoltaLio.Bsi.core
             return this.ID;
         }
 
-        public void setID(int iD)
+        public void setID(int id)
         {
-            this.ID = iD;
+            this.ID = id;
         }
 
         public string getLookupMethodName()
