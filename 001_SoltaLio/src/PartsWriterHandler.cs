@@ -93,14 +93,14 @@ namespace SoltaLio
                 else if (method.Equals(SoltaLioConstants.PW_SETUP_FILE_FORMAT_FUNCTION, StringComparison.InvariantCultureIgnoreCase))
                 {
 
-                    FileFormatUtilityController uploadController = new FileFormatUtilityController();
-                    string responseFormatString = uploadController.setupFileFormat(fullPath, filename, formatName, formatTemplateString);
+                    FileFormatUtilityController formatController = new FileFormatUtilityController();
+                    string responseFormatString = formatController.setupFileFormat(fullPath, filename, formatName, formatTemplateString);
                     request.setFormatTemplateString(responseFormatString);
                     responseString = createFileFormatResponse(request);
                 }
                 else
                 {
-                    responseString = createFault(request, "PartsWriterHandler processRequest unable to handle method named '" + method + "'", "500");
+                    responseString = createFault(request, "PartsWriterHandler processRequest unable to handle method named '" + method + "'", SoltaLioConstants.ERROR_CODE_500);
                 }
 
                 log.Info("PartsWriterHandler.processRequest() exit");
@@ -110,7 +110,7 @@ namespace SoltaLio
             catch (Exception e)
             {
                 log.Error("Exception in PartsWriterHandler " + e.Message);
-                responseString = createFault(request, e.Message, "500");
+                responseString = createFault(request, e.Message, SoltaLioConstants.ERROR_CODE_500);
             }
             ISUtility.LogToConsole(responseString);
             return responseString;
@@ -206,11 +206,11 @@ namespace SoltaLio
         }
 
         /// <param name="request"> request </param>
-        /// <param name="filename"> filename </param>
+        /// <param name="requestData"> requestData </param>
         /// <returns> String </returns>
-        public string createResponse(PartsWriterRequestBean request, String filename)
+        public string createResponse(PartsWriterRequestBean request, String requestData)
         {
-            XmlDocument xml = getDocumentFromRequest(filename);
+            XmlDocument xml = getDocumentFromRequest(requestData);
 
             StringBuilder response = new StringBuilder();
 
@@ -248,11 +248,11 @@ namespace SoltaLio
         }
 
         /// <param name="request"> request </param>
-        /// <param name="filename"> filename </param>
+        /// <param name="requestData"> requestData </param>
         /// <returns> String </returns>
-        public string logRequest(PartsWriterRequestBean request, String filename)
+        public string logRequest(PartsWriterRequestBean request, String requestData)
         {
-            XmlDocument xml = getDocumentFromRequest(filename);
+            XmlDocument xml = getDocumentFromRequest(requestData);
             StringBuilder request_xml = new StringBuilder();
 
 

@@ -25,9 +25,9 @@ namespace SoltaLio.Domain
 			return specialTokensArray;
 		}
 
-		public void setSpecialTokensArray(string stringToken)
+		public void setSpecialTokensArray(string specialTokensArray)
 		{
-			this.specialTokensArray = stringToken;
+			this.specialTokensArray = specialTokensArray;
 		}
 
 		public string getFullPath()

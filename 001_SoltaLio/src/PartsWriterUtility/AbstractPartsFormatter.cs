@@ -98,9 +98,9 @@ namespace SoltaLio.PartsWriterUtility
                     // The value is the later parts, each trimmed, joined with their colons
                     // dropped, so Time:10: 30 becomes 1030; this branch does not call
                     // getCharacterValue.
-                    for (int length = 1; length < tokens.Length; length++)
+                    for (int partCtr = 1; partCtr < tokens.Length; partCtr++)
                     {
-                        tokenValue += tokens[length].Trim();
+                        tokenValue += tokens[partCtr].Trim();
                     }
                     if (toReplace != null && tokenValue != null)
                     {
@@ -151,7 +151,7 @@ namespace SoltaLio.PartsWriterUtility
             templateString = templateString.Replace(ESCAPE_TOKEN, "\u001B");
 
             templateString = replaceHexCodes(templateString);
-            templateString = replaceHTMLEntityToSlashUCode(templateString);
+            templateString = replaceHtmlHexEntities(templateString);
 
             for (int nodeCtr = 0; nodeCtr < specialTokensArray.Length; nodeCtr++)
             {
@@ -228,7 +228,7 @@ namespace SoltaLio.PartsWriterUtility
         /// leaving 41, which gives A. Because the regex ignores case and the Substring works by
         /// position, &amp;#X41; is handled the same way.
         /// </summary>
-        public static string replaceHTMLEntityToSlashUCode(string template)
+        public static string replaceHtmlHexEntities(string template)
         {
 
             string replaceString = template;
@@ -274,7 +274,7 @@ namespace SoltaLio.PartsWriterUtility
                     newXmlTemplateStr = newXmlTemplateStr.Replace("<DateTime>" + dateTimeSplStr + "</DateTime>", "");
                     string key = FileWritingUtility.getSubString(dateTimeSplStr, "Key");
                     string type = FileWritingUtility.getSubString(dateTimeSplStr, "Type");
-                    string format = FileWritingUtility.getSubString(dateTimeSplStr, "Format");
+                    string format = FileWritingUtility.getSubString(dateTimeSplStr, Constants.FORMAT_TOKEN);
                     string formatType = FileWritingUtility.getSubString(format, "Type");
                     string timezone = FileWritingUtility.getSubString(format, "TimeZone");
                     // Only blocks whose Type is exactly DateTime produce output; any other block
@@ -431,7 +431,7 @@ namespace SoltaLio.PartsWriterUtility
         {
             string dummyString = "abc";
             XMLHelper xmlHelper = new XMLHelper();
-            xmlHelper.setXmlFormateNameInput(dummyString);
+            xmlHelper.setXmlFormatNameInput(dummyString);
             try
             {
                 xmlHelper.parseString(partsDataString, dummyString, Constants.UTF_8);
@@ -449,7 +449,7 @@ namespace SoltaLio.PartsWriterUtility
         /// </summary>
         public static Dictionary<string, string> getGartavikSpecialTokensAttribute(string formatTemplateString, string specialTokenName)
         {
-            Dictionary<string, string> szkFormatQtyAttrHashMap = new Dictionary<string, string>();
+            Dictionary<string, string> formatAttrHashMap = new Dictionary<string, string>();
             try
             {
                 string specialStr = FileWritingUtility.getSubString(formatTemplateString, Constants.SPECIAL_TOKENS);
@@ -460,14 +460,14 @@ namespace SoltaLio.PartsWriterUtility
                     // /SpecialTokens/SpecialToken[@name='Qty']/Format.
                     string expression = "/" + Constants.SPECIAL_TOKENS + "/SpecialToken[@" + Constants.NAME + "='" + specialTokenName + "']/" + Constants.FORMAT_TOKEN;
                     XmlNodeList specialNodeList = getNodeList(specialStr, expression);
-                    getAttributes(specialNodeList, szkFormatQtyAttrHashMap);
+                    getAttributes(specialNodeList, formatAttrHashMap);
                 }
             }
             catch (Exception e)
             {
                 throw new PartsWriterException(e.Message);
             }
-            return szkFormatQtyAttrHashMap;
+            return formatAttrHashMap;
         }
 
         /// <summary>
@@ -477,7 +477,7 @@ namespace SoltaLio.PartsWriterUtility
         /// Dictionary.Add throw ArgumentException, which the caller rethrows as
         /// PartsWriterException.
         /// </summary>
-        private static Dictionary<string, string> getAttributes(XmlNodeList rootNode, Dictionary<string, string> szkFormatQtyAttrHashMap)
+        private static Dictionary<string, string> getAttributes(XmlNodeList rootNode, Dictionary<string, string> formatAttrHashMap)
         {
             for (int i = 0; i < rootNode.Count; i++)
             {
@@ -486,12 +486,12 @@ namespace SoltaLio.PartsWriterUtility
                 {
                     if (subNode.ChildNodes.Count > 0)
                     {
-                        szkFormatQtyAttrHashMap.Add(subNode.Name, subNode.InnerText);
+                        formatAttrHashMap.Add(subNode.Name, subNode.InnerText);
                     }
-                    getAttributes(subNode.ChildNodes, szkFormatQtyAttrHashMap);
+                    getAttributes(subNode.ChildNodes, formatAttrHashMap);
                 }
             }
-            return szkFormatQtyAttrHashMap;
+            return formatAttrHashMap;
         }
 
         /// <summary>

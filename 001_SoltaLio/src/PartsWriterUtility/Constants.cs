@@ -64,7 +64,7 @@ namespace SoltaLio.PartsWriterUtility
 
         public static String START_DTS_17_FORMAT = "stardts1_7";
 
-        public static String PMPRO_DCS_GENRIC = "dcs_generic";
+        public static String PMPRO_DCS_GENERIC = "dcs_generic";
 
         public static String HEADER = "Header";
 
@@ -106,7 +106,7 @@ namespace SoltaLio.PartsWriterUtility
         /// <summary>
         ///   Key for left alignment
         /// </summary>
-        public static String LEFT_ALIGMENT = "Left";
+        public static String LEFT_ALIGNMENT = "Left";
 
         /// <summary>
         ///   Key for space
@@ -183,7 +183,7 @@ namespace SoltaLio.PartsWriterUtility
         /// </summary>
         public static String COLON_TOKEN = ":";
         public static String SEMICOLON_TOKEN = ";";
-        public static String PMPRO_STAR_XML_GENRIC = "Star_Xml_Generic";
+        public static String PMPRO_STAR_XML_GENERIC = "Star_Xml_Generic";
         public static String XML_RECORD_TOKEN = "XMLRecordTemplate";
         public static String XML_HEADER_TOKEN = "XMLHeaderTemplate";
         public static String XML_END_TEMPLATE_TOKEN = "XMLEndTemplate";
@@ -255,7 +255,7 @@ namespace SoltaLio.PartsWriterUtility
         public static String FORMAT_TOKEN = "Format";
 
         public static String NULL_TOKEN = "NULL";
-        public static String PARTS_DATA_STRING_LINE_SEPRATOR = "~";
+        public static String PARTS_DATA_STRING_LINE_SEPARATOR = "~";
         /* Parts List Writer begins */
         public static String CONFIGURATION_TYPE = "ConfigurationType";
         public static String VALUE = "Value";
@@ -351,7 +351,7 @@ namespace SoltaLio.PartsWriterUtility
         public static string HEX_REGEX = "%0x[\\dA-Fa-f]+%";
         /// <summary>
         /// Matches entities such as &amp;#x41;, and the three-character length of HTML_HEX is the
-        /// prefix that replaceHTMLEntityToSlashUCode skips.
+        /// prefix that replaceHtmlHexEntities skips.
         /// </summary>
         public static string HTML_HEX_REGEX = "&#x[\\dA-Fa-f]+;";
         public static string HTML_HEX = "&#x";

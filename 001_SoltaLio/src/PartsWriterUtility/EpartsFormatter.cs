@@ -158,7 +158,7 @@ namespace SoltaLio.PartsWriterUtility
         /// </summary>
         public override string getRecord(string partsDataString, string formatTemplateString, string[] specialTokensArray)
         {
-            StringBuilder sb1 = new StringBuilder("");
+            StringBuilder recordBuilder = new StringBuilder("");
 
             //get the record tokens data
             string recordTemplate = getTemplateData(formatTemplateString, specialTokensArray, Constants.RECORD_TOKEN);
@@ -167,43 +167,43 @@ namespace SoltaLio.PartsWriterUtility
             {
                 string partPath = "/Parts/Part";
 
-                XmlDocument xmlDoc1 = new XmlDocument();
+                XmlDocument xmlDoc = new XmlDocument();
                 // With the resolver cleared, loading fetches no external DTD or entity. Malformed
                 // XML throws XmlException, which the catch below turns into PartsWriterException.
-                xmlDoc1.XmlResolver = null;
-                xmlDoc1.LoadXml(partsDataString);
-                XmlNode xmlNode1 = xmlDoc1.DocumentElement;
+                xmlDoc.XmlResolver = null;
+                xmlDoc.LoadXml(partsDataString);
+                XmlNode rootNode = xmlDoc.DocumentElement;
 
-                XmlNamespaceManager xmlnsManager1 = new XmlNamespaceManager(xmlDoc1.NameTable);
+                XmlNamespaceManager xmlnsManager = new XmlNamespaceManager(xmlDoc.NameTable);
                 // The path is absolute, so only Part elements directly under a root named Parts
                 // are used. Any other root gives an empty list and no records.
-                XmlNodeList partsNodeList1 = xmlNode1.SelectNodes(partPath, xmlnsManager1);
-                XmlNodeList childNodeList1 = null;
+                XmlNodeList partsNodeList = rootNode.SelectNodes(partPath, xmlnsManager);
+                XmlNodeList childNodeList = null;
 
-                for (int x = 0; x < partsNodeList1.Count; x++)
+                for (int x = 0; x < partsNodeList.Count; x++)
                 {
-                    childNodeList1 = partsNodeList1.Item(x).ChildNodes;
+                    childNodeList = partsNodeList.Item(x).ChildNodes;
 
                     // Each child element of a Part becomes a pair keyed by its tag name. Two
                     // children with the same name make Add throw, which ends the whole call.
-                    Dictionary<string, string> tokenHash_Map1 = new Dictionary<string, string>();
-                    for (int y = 0; y < childNodeList1.Count; y++)
+                    Dictionary<string, string> tokenHashMap = new Dictionary<string, string>();
+                    for (int y = 0; y < childNodeList.Count; y++)
                     {
-                        string fldName = childNodeList1.Item(y).Name.Trim();
-                        string fldValue = childNodeList1.Item(y).InnerText.Trim();
+                        string fldName = childNodeList.Item(y).Name.Trim();
+                        string fldValue = childNodeList.Item(y).InnerText.Trim();
 
                         // PERCENT signs inside the data become character code 16, so a value
                         // cannot form a PERCENT-delimited token that a later replacement would act
                         // on.
                         fldValue = FileWritingUtility.replaceWithSpCharacter(fldValue);
-                        tokenHash_Map1.Add(fldName, fldValue);
+                        tokenHashMap.Add(fldName, fldValue);
                     }
 
-                    sb1.Append(replaceTokenNameAndValue(tokenHash_Map1, recordTemplate, formatTemplateString));
+                    recordBuilder.Append(replaceTokenNameAndValue(tokenHashMap, recordTemplate, formatTemplateString));
 
                     // The separator is added after every part except the last, so N parts get N−1
                     // separators.
-                    if (x + 1 < partsNodeList1.Count)
+                    if (x + 1 < partsNodeList.Count)
                     {
                         // Removing the PERCENT delimiters leaves the bare name, which
                         // getCharacterValue can match against its token names to return the actual
@@ -211,7 +211,7 @@ namespace SoltaLio.PartsWriterUtility
                         string separator = getSeparator(formatTemplateString, specialTokensArray)
                                 .Replace(Constants.PERCENT, "").Replace(Constants.PERCENT, "");
 
-                        sb1.Append(FileWritingUtility.getCharacterValue(separator));
+                        recordBuilder.Append(FileWritingUtility.getCharacterValue(separator));
 
                     }
                 }
@@ -225,7 +225,7 @@ namespace SoltaLio.PartsWriterUtility
             // replaced across both.
             string formattedRecords = getTemplateData(formatTemplateString, specialTokensArray, Constants.BODY_TOKEN);
 
-            formattedRecords = formattedRecords + sb1.ToString();
+            formattedRecords = formattedRecords + recordBuilder.ToString();
 
             formattedRecords = replaceTokens(formatTemplateString, formattedRecords, specialTokensArray,
                     isEscapeXml(formatTemplateString));
@@ -248,34 +248,34 @@ namespace SoltaLio.PartsWriterUtility
 
             string partPath = "/Parts/Part";
 
-            XmlDocument xmlDoc1 = new XmlDocument();
-            xmlDoc1.XmlResolver = null;
-            xmlDoc1.LoadXml(partsDataString);
-            XmlNode xmlNode1 = xmlDoc1.DocumentElement;
+            XmlDocument xmlDoc = new XmlDocument();
+            xmlDoc.XmlResolver = null;
+            xmlDoc.LoadXml(partsDataString);
+            XmlNode rootNode = xmlDoc.DocumentElement;
 
-            XmlNamespaceManager xmlnsManager1 = new XmlNamespaceManager(xmlDoc1.NameTable);
-            XmlNodeList partsNodeList1 = xmlNode1.SelectNodes(partPath, xmlnsManager1);
-            XmlNodeList childNodeList1 = null;
+            XmlNamespaceManager xmlnsManager = new XmlNamespaceManager(xmlDoc.NameTable);
+            XmlNodeList partsNodeList = rootNode.SelectNodes(partPath, xmlnsManager);
+            XmlNodeList childNodeList = null;
 
-            for (int x = 0; x < partsNodeList1.Count; x++)
+            for (int x = 0; x < partsNodeList.Count; x++)
             {
-                childNodeList1 = partsNodeList1.Item(x).ChildNodes;
+                childNodeList = partsNodeList.Item(x).ChildNodes;
 
-                Dictionary<string, string> tokenHash_Map1 = new Dictionary<string, string>();
-                for (int y = 0; y < childNodeList1.Count; y++)
+                Dictionary<string, string> tokenHashMap = new Dictionary<string, string>();
+                for (int y = 0; y < childNodeList.Count; y++)
                 {
-                    string fldName = childNodeList1.Item(y).Name.Trim();
-                    string fldValue = childNodeList1.Item(y).InnerText.Trim();
+                    string fldName = childNodeList.Item(y).Name.Trim();
+                    string fldValue = childNodeList.Item(y).InnerText.Trim();
 
                     fldValue = FileWritingUtility.replaceWithSpCharacter(fldValue);
-                    tokenHash_Map1.Add(fldName, fldValue);
+                    tokenHashMap.Add(fldName, fldValue);
                 }
 
                 // Each part is formatted on its own from the same record template, so token values
                 // never leak from one part to the next.
-                formattedRecord = replaceTokenNameAndValue(tokenHash_Map1, recordTemplate, formatTemplateString);
+                formattedRecord = replaceTokenNameAndValue(tokenHashMap, recordTemplate, formatTemplateString);
 
-                if (x + 1 < partsNodeList1.Count)
+                if (x + 1 < partsNodeList.Count)
                 {
                     string separator = getSeparator(formatTemplateString, specialTokensArray)
                             .Replace(Constants.PERCENT, "").Replace(Constants.PERCENT, "");
@@ -363,9 +363,9 @@ namespace SoltaLio.PartsWriterUtility
             // The factor is added after every caller entry has been read, so a caller-supplied
             // factor wins wherever it stands, and an empty input array still gets one. Example:
             // ["A:1","B:2"] with repFactor 3 gives entries A, B and BODY_REPETITION_FACTOR.
-            if (!specialTokenMap.ContainsKey(global::SoltaLio.PartsWriterUtility.Constants.BODY_REPETITION_FACTOR))
+            if (!specialTokenMap.ContainsKey(Constants.BODY_REPETITION_FACTOR))
             {
-                specialTokenMap.Add(global::SoltaLio.PartsWriterUtility.Constants.BODY_REPETITION_FACTOR,
+                specialTokenMap.Add(Constants.BODY_REPETITION_FACTOR,
                         repFactor.ToString());
             }
 

@@ -54,9 +54,7 @@ namespace SoltaLio.PartsWriterUtility
             sessionConfig.AutoResize = true;
             sessionConfig.ReverseList = false;
 
-            string formatTemplate =  fileFormatter.ConvertRequestBeanToFormatTemplate(fileWriterRequest, sessionConfig, Constants.QTY_TOKEN).Replace(Constants.PERCENT + Constants.PIA_QTY_TOKEN + Constants.PERCENT, Constants.PERCENT + Constants.QTY_TOKEN + Constants.PERCENT);
-
-            return formatTemplate;
+            return fileFormatter.ConvertRequestBeanToFormatTemplate(fileWriterRequest, sessionConfig, Constants.QTY_TOKEN).Replace(Constants.PERCENT + Constants.PIA_QTY_TOKEN + Constants.PERCENT, Constants.PERCENT + Constants.QTY_TOKEN + Constants.PERCENT);
         }
     }
 }

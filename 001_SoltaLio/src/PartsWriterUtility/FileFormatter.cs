@@ -64,14 +64,14 @@ namespace SoltaLio.PartsWriterUtility
                     request.FileName = fileName;
                     request.FilePath = filePath;
 
-                    request.WriteMode = FileWritingUtility.getSubString(formatTemplateString, "WriteMode");
-                    request.Encoding = FileWritingUtility.getSubString(formatTemplateString, "Encoding");
+                    request.WriteMode = FileWritingUtility.getSubString(formatTemplateString, Constants.WRITE_MODE_TOKEN);
+                    request.Encoding = FileWritingUtility.getSubString(formatTemplateString, Constants.ENCODE_TOKEN);
                     // EscapeXml is set for "true" or "false" in any letter case, such as the "True"
                     // that ConvertRequestBeanToFormatTemplate writes; any other value leaves the
                     // default.
-                    if (FileWritingUtility.getSubString(formatTemplateString, "EscapeXml").Equals("true", StringComparison.InvariantCultureIgnoreCase) || FileWritingUtility.getSubString(formatTemplateString, "EscapeXml").Equals("false", StringComparison.InvariantCultureIgnoreCase))
+                    if (FileWritingUtility.getSubString(formatTemplateString, Constants.ESCAPEXML).Equals("true", StringComparison.InvariantCultureIgnoreCase) || FileWritingUtility.getSubString(formatTemplateString, Constants.ESCAPEXML).Equals("false", StringComparison.InvariantCultureIgnoreCase))
                     {
-                        request.EscapeXml = bool.Parse(FileWritingUtility.getSubString(formatTemplateString, "EscapeXml"));
+                        request.EscapeXml = bool.Parse(FileWritingUtility.getSubString(formatTemplateString, Constants.ESCAPEXML));
                     }
                     //Tokens
                     if (getFormatAttribute(formatTemplateString, PIA4Constants.partNumberFieldLengthExpr, PIA4Constants.TOKENS).Length > 0)
@@ -431,7 +431,7 @@ return strFormatTemplate.ToString();
                 return "";
             }
             int pos = 0;
-            int pos2 = 0;
+            int endPos = 0;
             string strNewValue = text;
             strNewValue = strNewValue.Replace("<Part #>", "%PartNumber%")
                 .Replace("<Quantity>", "%Quantity%")
@@ -446,20 +446,20 @@ return strFormatTemplate.ToString();
                 .Replace("<Footer>", "%Footer%")
                 .Replace("<PageFooter>", "%PageFooter%");
 
-            // Strings.InStr and Strings.Mid count from 1. Example: in "A<44>B", pos is 2 and pos2
+            // Strings.InStr and Strings.Mid count from 1. Example: in "A<44>B", pos is 2 and endPos
             // is 5. The text between, "44", is numeric, so every "<44>" is replaced by ',' (code
-            // 44), giving "A,B". With no closing bracket pos2 is 0, and "<>" gives a difference of
+            // 44), giving "A,B". With no closing bracket endPos is 0, and "<>" gives a difference of
             // 1, so neither case changes the text.
             pos = Strings.InStr(1, strNewValue, "<", CompareMethod.Binary);
             while (pos > 0)
             {
-                pos2 = Strings.InStr(pos, strNewValue, ">", CompareMethod.Binary);
-                if ((pos2 - pos) > 1)
+                endPos = Strings.InStr(pos, strNewValue, ">", CompareMethod.Binary);
+                if ((endPos - pos) > 1)
                 {
-                    if (Information.IsNumeric(Strings.Mid(strNewValue, pos + 1, pos2 - 1 - pos)))
+                    if (Information.IsNumeric(Strings.Mid(strNewValue, pos + 1, endPos - 1 - pos)))
                     {
-                        string oldValue = Strings.Mid(strNewValue, pos, pos2 - pos + 1);
-                        string returnedValue = Strings.Mid(strNewValue, pos + 1, pos2 - 1 - pos);
+                        string oldValue = Strings.Mid(strNewValue, pos, endPos - pos + 1);
+                        string returnedValue = Strings.Mid(strNewValue, pos + 1, endPos - 1 - pos);
                         returnedValue = AsciiToValue(returnedValue).ToString();
                         strNewValue = Strings.Replace(strNewValue, oldValue, returnedValue, 1, -1, CompareMethod.Binary);
                     }

@@ -66,7 +66,7 @@ namespace SoltaLio.PartsWriterUtility
         /// interleave, including an append's read followed by its rewrite. It does not coordinate
         /// with other processes.
         /// </summary>
-        private static object obj = new object();
+        private static object writeLock = new object();
         /**
          * This method is used to write the given formatted String to the file at given
          * filename and full path of the file.
@@ -87,7 +87,7 @@ namespace SoltaLio.PartsWriterUtility
             // unknown encoding name, is rethrown as PartsWriterException with only its message
             // kept, so callers must catch exceptions rather than test the returned flag.
             bool status = true;
-            lock (obj)
+            lock (writeLock)
             {
                 try
                 {
@@ -136,7 +136,7 @@ namespace SoltaLio.PartsWriterUtility
             // All of this happens under the shared lock, so no other write from this process can
             // fall between the read and the write.
             bool status = true;
-            lock (obj)
+            lock (writeLock)
             {
                 try
                 {
@@ -236,48 +236,48 @@ namespace SoltaLio.PartsWriterUtility
             // inverse of escapeXmlEntities. Numeric references are left as they are, and input
             // must not be null.
             StringBuilder sb = new StringBuilder(formattedStr.Length);
-            int x = 0;
+            int pos = 0;
             int length = formattedStr.Length;
-            while (x < length)
+            while (pos < length)
             {
-                char chvlaue = formattedStr[x];
-                if (chvlaue == '&')
+                char ch = formattedStr[pos];
+                if (ch == '&')
                 {
-                    if (formattedStr.Substring(x).StartsWith("&amp;"))
+                    if (formattedStr.Substring(pos).StartsWith("&amp;"))
                     {
                         sb.Append('&');
-                        x = x + 5;
+                        pos = pos + 5;
                     }
-                    else if (formattedStr.Substring(x).StartsWith("&apos;"))
+                    else if (formattedStr.Substring(pos).StartsWith("&apos;"))
                     {
                         sb.Append('\'');
-                        x = x + 6;
+                        pos = pos + 6;
                     }
-                    else if (formattedStr.Substring(x).StartsWith("&quot;"))
+                    else if (formattedStr.Substring(pos).StartsWith("&quot;"))
                     {
                         sb.Append('"');
-                        x = x + 6;
+                        pos = pos + 6;
                     }
-                    else if (formattedStr.Substring(x).StartsWith("&lt;"))
+                    else if (formattedStr.Substring(pos).StartsWith("&lt;"))
                     {
                         sb.Append('<');
-                        x = x + 4;
+                        pos = pos + 4;
                     }
-                    else if (formattedStr.Substring(x).StartsWith("&gt;"))
+                    else if (formattedStr.Substring(pos).StartsWith("&gt;"))
                     {
                         sb.Append('>');
-                        x = x + 4;
+                        pos = pos + 4;
                     }
                     else
                     {
                         sb.Append('&');
-                        x++;
+                        pos++;
                     }
                 }
                 else
                 {
-                    sb.Append(chvlaue);
-                    x++;
+                    sb.Append(ch);
+                    pos++;
                 }
             }
 
@@ -298,9 +298,9 @@ namespace SoltaLio.PartsWriterUtility
             }
             StringBuilder sb = new StringBuilder();
             {
-                int m = s.Length;
+                int length = s.Length;
                 char c;
-                for (int i = 0; i < m; i++)
+                for (int i = 0; i < length; i++)
                 {
                     c = s[i];
 
@@ -365,9 +365,9 @@ namespace SoltaLio.PartsWriterUtility
             }
             StringBuilder sb = new StringBuilder();
             {
-                int m = s.Length;
+                int length = s.Length;
                 char c;
-                for (int i = 0; i < m; i++)
+                for (int i = 0; i < length; i++)
                 {
                     c = s[i];
 
@@ -502,7 +502,7 @@ namespace SoltaLio.PartsWriterUtility
         public static String getAlignment(String formatString, String tokenName)
         {
             // Same two-level lookup for the Alignment child. getFormat compares the result with
-            // LEFT_ALIGMENT only.
+            // LEFT_ALIGNMENT only.
             return getSubString(getSubString(formatString, tokenName), ALIGNMENT);
         }
         /**
@@ -688,7 +688,7 @@ namespace SoltaLio.PartsWriterUtility
         public static string getFormat(string formatString, string fixedTokenValue, string fixedTokenName)
         {
             // Formats one value from its template settings: it truncates to AcceptLength, then
-            // pads to FieldLength and cuts to exactly that length. LEFT_ALIGMENT pads on the
+            // pads to FieldLength and cuts to exactly that length. LEFT_ALIGNMENT pads on the
             // right, and any other or empty alignment pads on the left. A token with no settings
             // returns the value unchanged.
             string compString = "";
@@ -718,7 +718,7 @@ namespace SoltaLio.PartsWriterUtility
                     fieldLength = int.Parse(orgFieldLength);
                 }
 
-                if (orgAlignment.Length > 0 && orgAlignment.Equals(Constants.LEFT_ALIGMENT, StringComparison.InvariantCultureIgnoreCase))
+                if (orgAlignment.Length > 0 && orgAlignment.Equals(Constants.LEFT_ALIGNMENT, StringComparison.InvariantCultureIgnoreCase))
                 {
                     if (fieldLength > 0)
                     {
@@ -781,9 +781,9 @@ namespace SoltaLio.PartsWriterUtility
                     totallength = int.Parse(fieldLength);
                 }
 
-                // Only LEFT_ALIGMENT, compared case-insensitively, keeps the text on the left; an
+                // Only LEFT_ALIGNMENT, compared case-insensitively, keeps the text on the left; an
                 // empty alignment falls to the else branch and right-justifies.
-                if (alignment.Length > 0 && alignment.Equals(Constants.LEFT_ALIGMENT, StringComparison.InvariantCultureIgnoreCase))
+                if (alignment.Length > 0 && alignment.Equals(Constants.LEFT_ALIGNMENT, StringComparison.InvariantCultureIgnoreCase))
                 {
                     if (totallength > 0)
                     {

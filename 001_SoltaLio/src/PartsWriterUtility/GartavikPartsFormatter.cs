@@ -41,7 +41,7 @@ namespace SoltaLio.PartsWriterUtility
         public override string getRecord(string partsDataString, string formatTemplateString, string[] specialTokensArray)
         {
             // Read once per call; the same map is passed to the quantity formatter for every part.
-            Dictionary<string, string> formattedQty = getGartavikSpecialTokensAttribute(formatTemplateString, Constants.FORMATTED_QTY_TOKEN); ;
+            Dictionary<string, string> formattedQtyAttrMap = getGartavikSpecialTokensAttribute(formatTemplateString, Constants.FORMATTED_QTY_TOKEN); ;
             string returnValue = "";
             List<PartInfo> partInfoList = populatePartInfoBean(partsDataString);
             System.Text.StringBuilder fileGartavikPartsDataString = new System.Text.StringBuilder("");
@@ -57,7 +57,7 @@ namespace SoltaLio.PartsWriterUtility
                 // empty string, which removes the placeholder.
                 tempRecord += record.Replace("%PartNumber%", FileWritingUtility.getFormat(formatTemplateString, pi.getPartNumber(), Constants.PART_NUMBER_TOKEN) ?? "");
 
-                tempRecord = tempRecord.Replace("%FormattedQty%", FileWritingUtility.getFormattedQtyForGartavik(formatTemplateString, pi.getQty(), formattedQty) ?? "");
+                tempRecord = tempRecord.Replace("%FormattedQty%", FileWritingUtility.getFormattedQtyForGartavik(formatTemplateString, pi.getQty(), formattedQtyAttrMap) ?? "");
                 tempRecord = tempRecord.Replace("%Description%", FileWritingUtility.getFormat(formatTemplateString, pi.getDescription(), Constants.DESCRIPTION_TOKEN) ?? "");
                 tempRecord = tempRecord.Replace("%PartType%", pi.getPartType() ?? "");
                 fileGartavikPartsDataString.Append(tempRecord);

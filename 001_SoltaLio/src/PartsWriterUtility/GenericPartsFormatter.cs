@@ -95,8 +95,8 @@ namespace SoltaLio.PartsWriterUtility {
                         recordBuilder.Append(FileWritingUtility.getCharacterValue(separator));
                     }//if
                 }//for
-            } catch (System.Exception p) {
-                throw new PartsWriterException(p.Message);
+            } catch (System.Exception e) {
+                throw new PartsWriterException(e.Message);
             }//end of try-catch 
             // The special tokens are applied once more over the whole joined body, using the
             // template's escape flag.
@@ -221,13 +221,13 @@ namespace SoltaLio.PartsWriterUtility {
                 //now lets check formatting
                 try {
                     if (escapeXml) {
-                        recordValue = recordValue.Replace("%" + entry.Key.ToString() + "%",
+                        recordValue = recordValue.Replace(Constants.PERCENT + entry.Key.ToString() + Constants.PERCENT,
                             FileWritingUtility.getFormat(formatTemplateString,
                                 FileWritingUtility.escapeXmlEntities(
                                         entry.Value.ToString()),
                                         entry.Key.ToString()) ?? "");
                     } else {
-                        recordValue = recordValue.Replace("%" + entry.Key.ToString() + "%",
+                        recordValue = recordValue.Replace(Constants.PERCENT + entry.Key.ToString() + Constants.PERCENT,
                             FileWritingUtility.getFormat(formatTemplateString,
                                         entry.Value.ToString(),
                                         entry.Key.ToString()) ?? "");

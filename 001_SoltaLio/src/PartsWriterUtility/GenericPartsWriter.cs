@@ -31,7 +31,7 @@ namespace SoltaLio.PartsWriterUtility {
         ///<returns>Returns formatted data string</returns>   
         public static String getFormattedData(String partsDataString, String formatTemplateString,
                 String[] specialTokensArray) {
-            String returnFormattedJsonString = "";
+            String returnFormattedPartsString = "";
             try {
                 // A null or empty template is refused before any lookup, with its own message,
                 // which the catch below rewraps unchanged.
@@ -43,20 +43,20 @@ namespace SoltaLio.PartsWriterUtility {
                 // formatter that returns a string array, or an unknown id that makes the factory
                 // return null, therefore makes the next step fail and surface as
                 // PartsWriterException.
-                returnFormattedJsonString =
-                        PartFormatterFactory.getPartFormatter(getPartFormatter(formatTemplateString)).
+                returnFormattedPartsString =
+                        PartFormatterFactory.getPartFormatter(getPartFormatterId(formatTemplateString)).
                         formatParts(partsDataString, formatTemplateString,
                           FileWritingUtility.getFilteredSpecialTokensArray(specialTokensArray)) as string;
                 // Token cleanup runs before the marker is turned back into a percent sign. Percent
                 // signs that PartInfo masked in descriptions are therefore not seen by that step,
                 // and they reappear as literal percent signs in the output.
-                returnFormattedJsonString = FileWritingUtility.removeUnusedToken(returnFormattedJsonString);
-                returnFormattedJsonString = returnFormattedJsonString.Replace(FileWritingUtility.toAsciiString(),
+                returnFormattedPartsString = FileWritingUtility.removeUnusedToken(returnFormattedPartsString);
+                returnFormattedPartsString = returnFormattedPartsString.Replace(FileWritingUtility.toAsciiString(),
                         Constants.PERCENT);
             } catch (System.Exception e) {
                 throw new PartsWriterException(e.Message);
             }
-            return returnFormattedJsonString;
+            return returnFormattedPartsString;
         }//getFormattedData
 
         ///<summary>
@@ -219,7 +219,7 @@ namespace SoltaLio.PartsWriterUtility {
                 }//if
                 // The as-cast to string[] gives null for a formatter that returns a single string.
                 // Reading Length then fails, and the catch below rewraps the failure.
-                filteredPartsStringArray = PartFormatterFactory.getPartFormatter(getPartFormatter(formatTemplateString)).
+                filteredPartsStringArray = PartFormatterFactory.getPartFormatter(getPartFormatterId(formatTemplateString)).
                                            formatParts(partsDataString, formatTemplateString,
                                            FileWritingUtility.getFilteredSpecialTokensArray(specialTokensArray)) as string[];
                 formattedPartsArray = new string[filteredPartsStringArray.Length];
@@ -308,12 +308,12 @@ namespace SoltaLio.PartsWriterUtility {
         ///<summary>
         ///Returns the part formatter id
         ///</summary>
-        ///<param name="partFormat">the partFormat</param>   
+        ///<param name="formatTemplateString">the xml string containing the template</param>   
         ///<returns>Returns the partFormatter id</returns>
-        private static int getPartFormatter(String partFormat) {
+        private static int getPartFormatterId(String formatTemplateString) {
             // The id is read from the template by FileWritingUtility and selects a case in
             // PartFormatterFactory.getPartFormatter.
-            return FileWritingUtility.getPartFormatterId(partFormat);
-        }//getPartFormatter
+            return FileWritingUtility.getPartFormatterId(formatTemplateString);
+        }//getPartFormatterId
     }
 }

@@ -114,23 +114,23 @@ namespace SoltaLio.PartsWriterUtility {
                 // these four stay for the later special-token passes.
                 if (escapeXml) {
 
-                    replacedRecord = recordStr.Replace("%" + Constants.PART_NUMBER_TOKEN + "%",
+                    replacedRecord = recordStr.Replace(Constants.PERCENT + Constants.PART_NUMBER_TOKEN + Constants.PERCENT,
                             FileWritingUtility.escapeXmlEntities(partInfo.getPartNumber()) ?? "");
-                    replacedRecord = replacedRecord.Replace("%" + Constants.DESCRIPTION_TOKEN + "%",
+                    replacedRecord = replacedRecord.Replace(Constants.PERCENT + Constants.DESCRIPTION_TOKEN + Constants.PERCENT,
                             FileWritingUtility.escapeXmlEntities(partInfo.getDescription()) ?? "");
-                    replacedRecord = replacedRecord.Replace("%" + Constants.QTY_TOKEN + "%",
+                    replacedRecord = replacedRecord.Replace(Constants.PERCENT + Constants.QTY_TOKEN + Constants.PERCENT,
                             FileWritingUtility.escapeXmlEntities(partInfo.getQty()) ?? "");
-                    replacedRecord = replacedRecord.Replace("%" + Constants.PART_TYPE_TOKEN + "%",
+                    replacedRecord = replacedRecord.Replace(Constants.PERCENT + Constants.PART_TYPE_TOKEN + Constants.PERCENT,
                             FileWritingUtility.escapeXmlEntities(partInfo.getPartType()) ?? "");
                     recordStrBuilder.Append(replacedRecord);
                 } else {
-                    replacedRecord = recordStr.Replace("%" + Constants.PART_NUMBER_TOKEN + "%",
+                    replacedRecord = recordStr.Replace(Constants.PERCENT + Constants.PART_NUMBER_TOKEN + Constants.PERCENT,
                             partInfo.getPartNumber() ?? "");
-                    replacedRecord = replacedRecord.Replace("%" + Constants.DESCRIPTION_TOKEN + "%",
+                    replacedRecord = replacedRecord.Replace(Constants.PERCENT + Constants.DESCRIPTION_TOKEN + Constants.PERCENT,
                             partInfo.getDescription() ?? "");
-                    replacedRecord = replacedRecord.Replace("%" + Constants.QTY_TOKEN + "%",
+                    replacedRecord = replacedRecord.Replace(Constants.PERCENT + Constants.QTY_TOKEN + Constants.PERCENT,
                             partInfo.getQty() ?? "");
-                    replacedRecord = replacedRecord.Replace("%" + Constants.PART_TYPE_TOKEN + "%",
+                    replacedRecord = replacedRecord.Replace(Constants.PERCENT + Constants.PART_TYPE_TOKEN + Constants.PERCENT,
                             partInfo.getPartType() ?? "");
                     recordStrBuilder.Append(replacedRecord);
                 }

@@ -33,28 +33,28 @@ namespace SoltaLio.PartsWriterUtility {
                         return partFormatterHashMap[partFormatterId];
                     }
                     partFormatterHashMap.Add(partFormatterId,
-                        (IPartsFormatter)(new GenericXMLPartsFormatter()));
+                        new GenericXMLPartsFormatter());
                     return partFormatterHashMap[partFormatterId];
                 case 2:
                     if (partFormatterHashMap.ContainsKey(partFormatterId)) {
                         return partFormatterHashMap[partFormatterId];
                     }
                     partFormatterHashMap.Add(partFormatterId,
-                        (IPartsFormatter)(new GartavikPartsFormatter()));
+                        new GartavikPartsFormatter());
                     return partFormatterHashMap[partFormatterId];
                 case 3:
                     if (partFormatterHashMap.ContainsKey(partFormatterId)) {
                         return partFormatterHashMap[partFormatterId];
                     }
                     partFormatterHashMap.Add(partFormatterId,
-                        (IPartsFormatter)(new GenericPartsFormatter()));
+                        new GenericPartsFormatter());
                     return partFormatterHashMap[partFormatterId];
                 case 4:
                     if (partFormatterHashMap.ContainsKey(partFormatterId)) {
                         return partFormatterHashMap[partFormatterId];
                     }
                     partFormatterHashMap.Add(partFormatterId,
-                        (IPartsFormatter)(new CSPSPartsFormatter()));
+                        new CSPSPartsFormatter());
                     return partFormatterHashMap[partFormatterId];
                 //getEPartsReturnOrderFormatter
                 case 5:
@@ -62,7 +62,7 @@ namespace SoltaLio.PartsWriterUtility {
                         return partFormatterHashMap[partFormatterId];
                     }
                     partFormatterHashMap.Add(partFormatterId,
-                        (IPartsFormatter)(new EPartsFormatter()));
+                        new EPartsFormatter());
                     return partFormatterHashMap[partFormatterId];
 
                 default:

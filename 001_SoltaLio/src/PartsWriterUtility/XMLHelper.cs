@@ -35,10 +35,10 @@ namespace SoltaLio.PartsWriterUtility
 		/// </summary>
 		private string specialTokenValueOut = "";
 		private string specialTokenNameInput = "";
-		private string xmlFormateNameInput = "";
+		private string xmlFormatNameInput = "";
 		private static string SPECIAL_TOKEN = "SpecialToken";
 		/// <summary>
-		/// Gets the name of every start element while xmlFormateNameInput equals
+		/// Gets the name of every start element while xmlFormatNameInput equals
 		/// Constants.EXTRA_TOKENS; as a set, a repeated name is kept once.
 		/// </summary>
 		private HashSet<string> tokenSet = new HashSet<string>();
@@ -56,9 +56,9 @@ namespace SoltaLio.PartsWriterUtility
 			this.specialTokenNameInput = specialTokenNameInput;
 		}
 
-		public void setXmlFormateNameInput(string xmlFormateNameInput)
+		public void setXmlFormatNameInput(string xmlFormatNameInput)
 		{
-			this.xmlFormateNameInput = xmlFormateNameInput;
+			this.xmlFormatNameInput = xmlFormatNameInput;
 		}
 
 		public string getSpecialTokenValueOut()
@@ -135,7 +135,7 @@ namespace SoltaLio.PartsWriterUtility
 		public void startElement(String qName)
 		{
 			specialTokenValue = "";
-			if (xmlFormateNameInput.Equals(Constants.EXTRA_TOKENS))
+			if (xmlFormatNameInput.Equals(Constants.EXTRA_TOKENS))
 			{
 				tokenSet.Add(qName);
 			}
@@ -169,7 +169,7 @@ namespace SoltaLio.PartsWriterUtility
 				{
 					runTimeTokens.Add(specialTokenValue);
 				}
-				else if (qName.Equals(xmlFormateNameInput))
+				else if (qName.Equals(xmlFormatNameInput))
 				{
 					specialTokenValueOut = specialTokenValue;
 				}
@@ -180,21 +180,21 @@ namespace SoltaLio.PartsWriterUtility
 						specialTokenValueOut = specialTokenValue;
 					}
 				}
-				else if (qName.Equals("PartNumber"))
+				else if (qName.Equals(Constants.PART_NUMBER_TOKEN))
 				{
 					// partInfo is null if a field closes before any Part has started; the
 					// resulting NullReferenceException becomes a PartsWriterException.
 					partInfo.setPartNumber(FileWritingUtility.getDeCodeData(specialTokenValue));
 				}
-				else if (qName.Equals("Description"))
+				else if (qName.Equals(Constants.DESCRIPTION_TOKEN))
 				{
 					partInfo.setDescription(FileWritingUtility.getDeCodeData(specialTokenValue));
 				}
-				else if (qName.Equals("Qty"))
+				else if (qName.Equals(Constants.QTY_TOKEN))
 				{
 					partInfo.setQty(FileWritingUtility.getDeCodeData(specialTokenValue));
 				}
-				else if (qName.Equals("PartType"))
+				else if (qName.Equals(Constants.PART_TYPE_TOKEN))
 				{
 					partInfo.setPartType(FileWritingUtility.getDeCodeData(specialTokenValue));
 				}
@@ -227,7 +227,7 @@ namespace SoltaLio.PartsWriterUtility
 		public static string parseStringXmlFormat(string formatString, string tokenName, string enCodeValue)
 		{
 			XMLHelper saxHndl = new XMLHelper();
-			saxHndl.setXmlFormateNameInput(tokenName);
+			saxHndl.setXmlFormatNameInput(tokenName);
 			String specialTokenValue = "";
 			try
 			{
