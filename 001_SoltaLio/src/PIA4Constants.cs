@@ -37,7 +37,7 @@ namespace SoltaLio
         public static String PARTLIST = "PartsList";
         public static String PARTFORMAT4 = "PartsFormat";
         public static String WINDOWHEIGHT = "WindowHeight";
-        public static String WINDOWHWIDTH = "WindowWidth";
+        public static String WINDOWWIDTH = "WindowWidth";
         public static String WINDOWTOP = "WindowTop";
         public static String WINDOWLEFT = "WindowLeft";
         public static String WINDOWSTATE = "WindowState";
@@ -166,10 +166,10 @@ namespace SoltaLio
         /// fetch the same entry.
         /// </summary>
         public static String PIA_ADD_SESSION = "piaAddSession";
-        public static String PIA_ADD_NEW_SESSON = "piaAddNewSession";
-        public static String PIA_BASED_ON_SESSON = "piaBasedOnSession";
+        public static String PIA_ADD_NEW_SESSION = "piaAddNewSession";
+        public static String PIA_BASED_ON_SESSION = "piaBasedOnSession";
         public static String PIA_WINDOW_CLASS = "piaWindowClass";
-        public static String PIA_WINOW_TITLE = "piaWindowTitle";
+        public static String PIA_WINDOW_TITLE = "piaWindowTitle";
 
         public static String PIA_BROWSE = "piaBrowse";
         public static String PIA_CANCEL = "piaCancel";
@@ -236,7 +236,7 @@ namespace SoltaLio
         public static String PIA_CREATE_DUPLICATE_FORMAT_MSG = "piaDuplicateFormatMsg";
         public static String PIA_DUPLICATE_FORMAT_PREFIX = "piaDuplicateFormatPrefix";
         public static String PIA_RENAME_FORMAT_MSG = "piaRenameFormatMsg";
-        public static String PIA_DELETE_FROMAT_MSG = "piaDeleteFormatMsg";
+        public static String PIA_DELETE_FORMAT_MSG = "piaDeleteFormatMsg";
         public static String PIA_EDIT_FORMAT_MSG = "piaEditFormatMsg";
         public static String PIA_FINISH_CONFIG_MSG = "piaFinishConfigMsg";
         public static String PIA_PART_FIELD_VALIDATION_MSG = "piaPartFieldValidationMsg";

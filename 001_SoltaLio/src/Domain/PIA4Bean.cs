@@ -22,38 +22,38 @@ namespace SoltaLio.Domain
         /// Copies every property one by one; strings are immutable, so the copy can be changed
         /// without affecting the source. A null argument throws NullReferenceException.
         /// </summary>
-        public PIA4PartFormat(PIA4PartFormat fwrb)
+        public PIA4PartFormat(PIA4PartFormat source)
         {
-            this.PartFormatName = fwrb.PartFormatName;
-            this.FileName = fwrb.FileName;
-            this.FilePath = fwrb.FilePath;
-            this.Header = fwrb.Header;
-            this.Record = fwrb.Record;
-            this.Separator = fwrb.Separator;
-            this.Trailer = fwrb.Trailer;
-            this.IsFormatPartNumber = fwrb.IsFormatPartNumber;
-            this.PartFieldLength = fwrb.PartFieldLength;
-            this.PartAlignment = fwrb.PartAlignment;
-            this.PartPad = fwrb.PartPad;
-            this.IsFormatQty = fwrb.IsFormatQty;
-            this.QtyFieldLength = fwrb.QtyFieldLength;
-            this.QtyAlignment = fwrb.QtyAlignment;
-            this.QtyPad = fwrb.QtyPad;
-            this.IsFormatDesc = fwrb.IsFormatDesc;
-            this.DescFieldLength = fwrb.DescFieldLength;
-            this.DescAlignment = fwrb.DescAlignment;
-            this.DescPad = fwrb.DescPad;
-            this.IsFormatVIN = fwrb.IsFormatVIN;
-            this.VinFieldLength = fwrb.VinFieldLength;
-            this.VinAlignment = fwrb.VinAlignment;
-            this.VinPad = fwrb.VinPad;
-            this.MaxRecords = fwrb.MaxRecords;
-            this.PageHeader = fwrb.PageHeader;
-            this.PageFooter = fwrb.PageFooter;
-            this.WriteMode = fwrb.WriteMode;
-            this.Encoding = fwrb.Encoding;
-            this.EscapeXml = fwrb.EscapeXml;
-            this.Delay = fwrb.Delay;
+            this.PartFormatName = source.PartFormatName;
+            this.FileName = source.FileName;
+            this.FilePath = source.FilePath;
+            this.Header = source.Header;
+            this.Record = source.Record;
+            this.Separator = source.Separator;
+            this.Trailer = source.Trailer;
+            this.IsFormatPartNumber = source.IsFormatPartNumber;
+            this.PartFieldLength = source.PartFieldLength;
+            this.PartAlignment = source.PartAlignment;
+            this.PartPad = source.PartPad;
+            this.IsFormatQty = source.IsFormatQty;
+            this.QtyFieldLength = source.QtyFieldLength;
+            this.QtyAlignment = source.QtyAlignment;
+            this.QtyPad = source.QtyPad;
+            this.IsFormatDesc = source.IsFormatDesc;
+            this.DescFieldLength = source.DescFieldLength;
+            this.DescAlignment = source.DescAlignment;
+            this.DescPad = source.DescPad;
+            this.IsFormatVIN = source.IsFormatVIN;
+            this.VinFieldLength = source.VinFieldLength;
+            this.VinAlignment = source.VinAlignment;
+            this.VinPad = source.VinPad;
+            this.MaxRecords = source.MaxRecords;
+            this.PageHeader = source.PageHeader;
+            this.PageFooter = source.PageFooter;
+            this.WriteMode = source.WriteMode;
+            this.Encoding = source.Encoding;
+            this.EscapeXml = source.EscapeXml;
+            this.Delay = source.Delay;
         }
         public string PartFormatName { get; set; } = "";
         public string FileName { get; set; } = "";

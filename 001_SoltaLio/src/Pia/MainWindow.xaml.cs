@@ -281,7 +281,7 @@ namespace SoltaLio.Pia
             if (settings != null && !string.IsNullOrEmpty(SessionName))
             {
                 winController.SetWindowSetting(settings, SessionName, PIA4Constants.WINDOWHEIGHT, this.Height.ToString());
-                winController.SetWindowSetting(settings, SessionName, PIA4Constants.WINDOWHWIDTH, this.Width.ToString());
+                winController.SetWindowSetting(settings, SessionName, PIA4Constants.WINDOWWIDTH, this.Width.ToString());
 
                 winController.SetWindowSetting(settings, SessionName, PIA4Constants.COL_CHECK_WIDTH, checkColumn.ActualWidth.ToString());
                 winController.SetWindowSetting(settings, SessionName, PIA4Constants.COL_PARTNUMBER_WIDTH, partNumberColumn.ActualWidth.ToString());
@@ -306,7 +306,7 @@ namespace SoltaLio.Pia
             PIA4WinController winController = PIA4WinController.Instance;
 
             this.Height = winController.GetWindowHeight(settings, sessionName, PIA4Constants.WINDOWHEIGHT);
-            this.Width = winController.GetWindowWidth(settings, sessionName, PIA4Constants.WINDOWHWIDTH);
+            this.Width = winController.GetWindowWidth(settings, sessionName, PIA4Constants.WINDOWWIDTH);
 
             // Returns a maximised or minimised window to normal so that the restored Height and
             // Width take effect.
@@ -357,7 +357,7 @@ namespace SoltaLio.Pia
 
         private void CboSessions_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
-            var x = cboSessions.Text;
+            var sessionText = cboSessions.Text;
         }
 
         /// <summary>

@@ -70,10 +70,10 @@ namespace SoltaLio.Pia
                 changed = false;
                 log.Debug("Language requested >" + cultureCode + "< is invalid" + err.Message);
             }
-            catch (ArgumentException err2)
+            catch (ArgumentException err)
             {
                 changed = false;
-                log.Debug("Language requested >" + cultureCode + "< is invalid" + err2.Message);
+                log.Debug("Language requested >" + cultureCode + "< is invalid" + err.Message);
             }
             return changed;
         }
@@ -95,7 +95,7 @@ namespace SoltaLio.Pia
                 {
                     XmlDocument sessionDataDoc = ISUtility.getDocumentFromRequest(sessionData);
 
-                    PIA4PartFormat pia3PartFormat;
+                    PIA4PartFormat partFormat;
                     XmlNodeList partList = ISUtility.getXmlDocNodeList(sessionData, PIA4Constants.PARTLIST);
                     string sessionName = ISUtility.getXpathValues(sessionDataDoc, "//SessionName");
 
@@ -114,8 +114,8 @@ namespace SoltaLio.Pia
                             // Formats that have no DATAKEY nodes are skipped.
                             if (partKeys != null)
                             {
-                                pia3PartFormat = PIAConfigUtilities.GetPIA3PartFormatFromXml(partKeys, partValues, partLists);
-                                format.Add(pia3PartFormat);
+                                partFormat = PIAConfigUtilities.GetPIA3PartFormatFromXml(partKeys, partValues, partLists);
+                                format.Add(partFormat);
                             }
                         }
                         sessionConfig = PIAConfigUtilities.GetSessionConfigFromSessionData(strClientID, strSessionName, sessionData);
@@ -125,8 +125,8 @@ namespace SoltaLio.Pia
                         log.Debug("PIA4 format received");
                         foreach (string eachFormat in arrayPartFormats)
                         {
-                            pia3PartFormat = PIAConfigUtilities.GetPIA4PartFormatFromXml(ISUtility.getDocumentFromRequest(eachFormat));
-                            format.Add(pia3PartFormat);
+                            partFormat = PIAConfigUtilities.GetPIA4PartFormatFromXml(ISUtility.getDocumentFromRequest(eachFormat));
+                            format.Add(partFormat);
                         }
                         sessionConfig = PIAConfigUtilities.GetPIA4SessionConfigFromXml(ISUtility.getDocumentFromRequest(sessionData));
                     }

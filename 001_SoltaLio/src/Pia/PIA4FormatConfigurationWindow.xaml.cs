@@ -165,17 +165,17 @@ namespace SoltaLio.Pia
             if (sender != null)
             {
                 ListBox lb = sender as ListBox;
-                DependencyObject doh = (DependencyObject)e.OriginalSource;
+                DependencyObject element = (DependencyObject)e.OriginalSource;
 
                 // e.OriginalSource is usually a text or border element inside the item template,
                 // not the item itself; for a click on a token this loop stops at its ListBoxItem.
-                while (!(doh is Control))
+                while (!(element is Control))
                 {
-                    doh = VisualTreeHelper.GetParent(doh);
+                    element = VisualTreeHelper.GetParent(element);
                 }
 
-                log.Debug("*** Double clicked on a " + doh.GetType().Name);
-                if ((doh is ListBoxItem) && (lb != null) && (lb.SelectedItems != null) && (lb.SelectedValue != null))
+                log.Debug("*** Double clicked on a " + element.GetType().Name);
+                if ((element is ListBoxItem) && (lb != null) && (lb.SelectedItems != null) && (lb.SelectedValue != null))
                 {
                     String selectedValue = lb.SelectedValue.ToString();
                     // Each box allows its own token set. The header takes everything except the
@@ -649,8 +649,7 @@ namespace SoltaLio.Pia
         /// </summary>
         public string GetResourceString(string resourceKey)
         {
-            string key = StringsResources.GetString(resourceKey);
-            return key;
+            return StringsResources.GetString(resourceKey);
         }
 
         /// <summary>

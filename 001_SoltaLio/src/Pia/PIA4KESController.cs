@@ -75,7 +75,7 @@ namespace SoltaLio.Pia
             // shows the error and throws, while 10 or fewer parts pass through.
             int maxParts = -1;
 
-            //This block is for validating that only numberOfParts is only formatted<<BOM-30>>
+            //This block is for validating that only numberOfParts is only formatted
             if (int.TryParse(FileWritingUtility.getTokenValue(formatTemplate, Constants.MAX_RECORD_TOKEN), out maxParts) && //If the result is a number
                maxParts != 0 && partsList.Count > maxParts) //Not zero and parts selected is larger
             {
@@ -150,7 +150,7 @@ namespace SoltaLio.Pia
             int currentPos;
             // The first 7 characters from the start of a match are skipped as the token's name.
             // The text from there up to the closing % is taken as the delay value.
-            int promptTokenNameLength = 7;
+            int promptTokenNameLength = PIA4Constants.DELAY_OFFSET;
             // Each pass rewrites the first remaining delay token in place, so the loop ends once
             // no unescaped signature is left. This assumes the inserted escape markers do not
             // themselves contain the signature.
@@ -182,7 +182,7 @@ namespace SoltaLio.Pia
         /// <summary>
         /// Parses a string with includes the @(50) delay tokens, and splits out these delay tokens.  It then
         /// passes the resulting strings and @50 to the sendkeys function, where the delay object will handle
-        /// that appropriately.  For task 2198, this function needed to support the "Escape Sequence" concept,
+        /// that appropriately.  This function needed to support the "Escape Sequence" concept,
         /// so any time a delay token occured, it was preceded by '/(' and ended by ')/'.  With that, it would be possible
         /// to Send Key back to PIA that included the '@(' characters.
         /// </summary>
@@ -344,10 +344,10 @@ namespace SoltaLio.Pia
                     // carries the title and session name into the log through the catch below.
                     if (!windowFound)
                     {
-                        String failInfo, failInfo2;
+                        String failInfo, checkTitleInfo;
                         failInfo = GetResourceString(PIA4Constants.PIA_COULD_NOT_FIND_TARGET_WINDOW);
-                        failInfo2 = GetResourceString(PIA4Constants.PIA_PLEASE_CHECK_WINDOW_TITLE);
-                        System.Windows.MessageBox.Show(failInfo + " \"" + sessionConfig.SessionName + "\". " + failInfo2,
+                        checkTitleInfo = GetResourceString(PIA4Constants.PIA_PLEASE_CHECK_WINDOW_TITLE);
+                        System.Windows.MessageBox.Show(failInfo + " \"" + sessionConfig.SessionName + "\". " + checkTitleInfo,
                             GetResourceString(PIA4Constants.PIA_3RD_PARTY_TITLE), MessageBoxButton.OK, MessageBoxImage.Hand);
                         throw new
                             Exception("Target window with title >" + sessionConfig.WindowTitle +
@@ -379,7 +379,7 @@ namespace SoltaLio.Pia
                 WinUtilities.RECT targetRect;
                 // The HandleRef ties PIA4WinController.Instance to the handle, so the controller
                 // stays alive for the duration of the native call.
-                if (!WinUtilities.GetWindowRectAdjusted(new HandleRef((object)PIA4WinController.Instance, targetWindow),
+                if (!WinUtilities.GetWindowRectAdjusted(new HandleRef(PIA4WinController.Instance, targetWindow),
                         out targetRect))
                 {
                     throw new Exception("Unable to determine target window bounds");
@@ -392,13 +392,13 @@ namespace SoltaLio.Pia
                 // below leaves the window position unchanged.
                 switch (sessionConfig.WindowOrientation.ToLowerInvariant())
                 {
-                    case "left":
+                    case PIA4Constants.ORIENTATION_LEFT:
                         pPia = DeterminePiaPointLeftDock(targetRect, scaleSize);
                         break;
-                    case "right":
+                    case PIA4Constants.ORIENTATION_RIGHT:
                         pPia = DeterminePiaPointRightDock(targetRect, scaleSize);
                         break;
-                    case "bottom":
+                    case PIA4Constants.ORIENTATION_BOTTOM:
                         pPia = DeterminePiaPointBottomDock(targetRect, scaleSize);
                         break;
                     default: //Top
@@ -595,7 +595,7 @@ namespace SoltaLio.Pia
         /// </summary>
         public static int GetMinTopScreenBounds(WinUtilities.RECT rct)
         {
-            int resultTop = 0;//Task7729-set this value to 0 to avoide too always showing on screen with the max height
+            int resultTop = 0;//set this value to 0 to avoide too always showing on screen with the max height
             int possibleTop = 0;
             string screenDevice = "";
             foreach (Screen screen in Screen.AllScreens)
@@ -685,7 +685,7 @@ namespace SoltaLio.Pia
         /// </summary>
         public static int GetMaxHeightScreenBounds(WinUtilities.RECT rct)
         {
-            int resultRight = -1;
+            int resultBottom = -1;
             string screenDevice = "";
             foreach (Screen screen in Screen.AllScreens)
             {
@@ -693,17 +693,17 @@ namespace SoltaLio.Pia
                 {
                     // The device name is not recorded in this branch, so the log line shows an
                     // empty device when a containing screen is found.
-                    resultRight = screen.WorkingArea.Height + screen.Bounds.Y;
+                    resultBottom = screen.WorkingArea.Height + screen.Bounds.Y;
                     break;
                 }
-                else if (resultRight <= screen.Bounds.Height + screen.Bounds.Y)
+                else if (resultBottom <= screen.Bounds.Height + screen.Bounds.Y)
                 {
-                    resultRight = screen.WorkingArea.Height + screen.Bounds.Y;
+                    resultBottom = screen.WorkingArea.Height + screen.Bounds.Y;
                     screenDevice = screen.DeviceName;
                 }
             }
-            log.Debug("GetMaxRightScreenBounds >" + resultRight + "< on screen >" + screenDevice + "<");
-            return resultRight;
+            log.Debug("GetMaxRightScreenBounds >" + resultBottom + "< on screen >" + screenDevice + "<");
+            return resultBottom;
         }
 
         public static void LogScreenCharacteristics()

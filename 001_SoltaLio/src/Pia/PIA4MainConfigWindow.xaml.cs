@@ -74,22 +74,22 @@ namespace Pia
 			piaConfigUserControl.winTitleTxt.Text = pIA4SessionConfig.WindowTitle;
 			if (pIA4SessionConfig != null && pIA4SessionConfig.WindowOrientation != null)
 			{
-				if (pIA4SessionConfig.WindowOrientation.Equals("top", StringComparison.OrdinalIgnoreCase))
+				if (pIA4SessionConfig.WindowOrientation.Equals(PIA4Constants.ORIENTATION_TOP, StringComparison.OrdinalIgnoreCase))
 				{
 					piaConfigUserControl.windowTop.IsChecked = true;
 					piaConfigUserControl.label.Margin = new Thickness(10, -300, 100, 80);
 				}
-				else if (pIA4SessionConfig.WindowOrientation.Equals("bottom", StringComparison.OrdinalIgnoreCase))
+				else if (pIA4SessionConfig.WindowOrientation.Equals(PIA4Constants.ORIENTATION_BOTTOM, StringComparison.OrdinalIgnoreCase))
 				{
 					piaConfigUserControl.windowBottom.IsChecked = true;
 					piaConfigUserControl.label.Margin = new Thickness(10, -75, 100, 80);
 				}
-				else if (pIA4SessionConfig.WindowOrientation.Equals("left", StringComparison.OrdinalIgnoreCase))
+				else if (pIA4SessionConfig.WindowOrientation.Equals(PIA4Constants.ORIENTATION_LEFT, StringComparison.OrdinalIgnoreCase))
 				{
 					piaConfigUserControl.windowLeft.IsChecked = true;
 					piaConfigUserControl.label.Margin = new Thickness(-160, -160, 100, 80);
 				}
-				else if (pIA4SessionConfig.WindowOrientation.Equals("right", StringComparison.OrdinalIgnoreCase))
+				else if (pIA4SessionConfig.WindowOrientation.Equals(PIA4Constants.ORIENTATION_RIGHT, StringComparison.OrdinalIgnoreCase))
 				{
 					piaConfigUserControl.windowRight.IsChecked = true;
 					piaConfigUserControl.label.Margin = new Thickness(180, -160, 100, 80);
@@ -167,19 +167,19 @@ namespace Pia
 					// If no radio button is checked, WindowOrientation keeps its earlier value.
 					if (((bool)piaConfigUserControl.windowTop.IsChecked))
 					{
-						sessionConfig.WindowOrientation = "top";
+						sessionConfig.WindowOrientation = PIA4Constants.ORIENTATION_TOP;
 					}
 					else if (((bool)piaConfigUserControl.windowBottom.IsChecked))
 					{
-						sessionConfig.WindowOrientation = "bottom";
+						sessionConfig.WindowOrientation = PIA4Constants.ORIENTATION_BOTTOM;
 					}
 					else if (((bool)piaConfigUserControl.windowLeft.IsChecked))
 					{
-						sessionConfig.WindowOrientation = "left";
+						sessionConfig.WindowOrientation = PIA4Constants.ORIENTATION_LEFT;
 					}
 					else if (((bool)piaConfigUserControl.windowRight.IsChecked))
 					{
-						sessionConfig.WindowOrientation = "right";
+						sessionConfig.WindowOrientation = PIA4Constants.ORIENTATION_RIGHT;
 					}
 					// Finishing needs at least one selected format. The controller's last
 					// configured formats are cleared and refilled from the dictionary, so formats
@@ -260,7 +260,7 @@ namespace Pia
 			{
 				this.Title = GetResourceString(PIA4Constants.PIA_3RD_PARTY_TITLE);
 				piaConfigUserControl.displayNameLbl.Content = GetResourceString(PIA4Constants.PIA_DISPLAY_NAME);
-				piaConfigUserControl.winTitleLbl.Content = GetResourceString(PIA4Constants.PIA_WINOW_TITLE);
+				piaConfigUserControl.winTitleLbl.Content = GetResourceString(PIA4Constants.PIA_WINDOW_TITLE);
 				piaConfigUserControl.windowTop.Content = GetResourceString(PIA4Constants.PIA_TOP);
 				piaConfigUserControl.windowBottom.Content = GetResourceString(PIA4Constants.PIA_BOTTOM);
 				piaConfigUserControl.windowLeft.Content = GetResourceString(PIA4Constants.PIA_LEFT);

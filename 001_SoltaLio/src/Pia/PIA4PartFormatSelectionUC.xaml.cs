@@ -71,8 +71,8 @@ namespace SoltaLio.Pia
                             {
                             if (selectedItem.Content.ToString().Equals(partFormat.PartFormatName))
                                 {
-                                ListBoxItem boxItems = new ListBoxItem();
-                                boxItems.Content = partFormat.PartFormatName;
+                                ListBoxItem boxItem = new ListBoxItem();
+                                boxItem.Content = partFormat.PartFormatName;
                                 
                                 // A linear scan by content keeps a name from being listed twice,
                                 // so choosing the same format again leaves the list unchanged.
@@ -81,7 +81,7 @@ namespace SoltaLio.Pia
                                     {
                                     foreach (ListBoxItem item in selectedListNames)
                                         {
-                                        if (item.Content.Equals(boxItems.Content))
+                                        if (item.Content.Equals(boxItem.Content))
                                             {
                                             match = true;
                                             break;
@@ -90,7 +90,7 @@ namespace SoltaLio.Pia
                                     }
                                 if (!match)
                                     {
-                                    selectedListNames.Add(boxItems);
+                                    selectedListNames.Add(boxItem);
                                     }
 
                                 // The dictionary always receives a fresh copy, so reselecting a
@@ -142,11 +142,11 @@ namespace SoltaLio.Pia
                 if (partFormat != null && !string.IsNullOrEmpty(partFormat.PartFormatName))
                     {
                     log.Debug("<< NewFormatBtn_Click >> file format has been constructed");
-                    ListBoxItem boxItems = new ListBoxItem();
-                    boxItems.Content = partFormat.PartFormatName;
+                    ListBoxItem boxItem = new ListBoxItem();
+                    boxItem.Content = partFormat.PartFormatName;
                     // The list item is added without a duplicate check, while the dictionary keeps
                     // the first format stored under a name.
-                    selectedListNames.Add(boxItems);
+                    selectedListNames.Add(boxItem);
 
                     if (!selectedPartFormatList.ContainsKey(partFormat.PartFormatName))
                         {
@@ -165,7 +165,7 @@ namespace SoltaLio.Pia
             {
             if (this.selectedPartFormat.SelectedIndex == -1)
                 {
-                MessageBox.Show(GetResourceString(PIA4Constants.PIA_DELETE_FROMAT_MSG));
+                MessageBox.Show(GetResourceString(PIA4Constants.PIA_DELETE_FORMAT_MSG));
                 return;
                 }
 
@@ -236,9 +236,9 @@ namespace SoltaLio.Pia
                     // The old item is dropped and a new one appended, so an edited format moves to
                     // the end of the list.
                     selectedListNames.Remove(itemChoice);
-                    ListBoxItem boxItems = new ListBoxItem();
-                    boxItems.Content = editFormat.PartFormatName;
-                    selectedListNames.Add(boxItems);
+                    ListBoxItem boxItem = new ListBoxItem();
+                    boxItem.Content = editFormat.PartFormatName;
+                    selectedListNames.Add(boxItem);
                     }
                 else
                     {

@@ -475,7 +475,7 @@ namespace SoltaLio.Pia
 		/// </summary>
 		public static PIA4PartFormat GetPIA4PartFormatFromXml(XmlDocument doc)
 		{
-			PIA4PartFormat pifConfig = new PIA4PartFormat();
+			PIA4PartFormat partFormatConfig = new PIA4PartFormat();
 			log.Debug("GetPIA4PartFormatFromXml enter");
 			try
 			{
@@ -511,42 +511,42 @@ namespace SoltaLio.Pia
 
 
 				
-				pifConfig.PartFormatName = ISUtility.getXpathValues(doc, PARTFORMATNAME);
-				pifConfig.FileName = ISUtility.getXpathValues(doc, FILENAME);
-				pifConfig.FilePath = ISUtility.getXpathValues(doc, FILEPATH);
+				partFormatConfig.PartFormatName = ISUtility.getXpathValues(doc, PARTFORMATNAME);
+				partFormatConfig.FileName = ISUtility.getXpathValues(doc, FILENAME);
+				partFormatConfig.FilePath = ISUtility.getXpathValues(doc, FILEPATH);
 				
 				// The flag is fetched twice: once for the exact comparison and again for
 				// Boolean.Parse, which at this point can only see "true".
 				if (string.Equals(ISUtility.getXpathValues(doc, ISFORMATPARTNUMBER), fieldTrue, StringComparison.InvariantCulture))
 				{
-					pifConfig.IsFormatPartNumber = Boolean.Parse(ISUtility.getXpathValues(doc, ISFORMATPARTNUMBER));
-					pifConfig.PartAlignment = ISUtility.getXpathValues(doc, PARTALIGNMENT).ToLowerInvariant();
-					pifConfig.PartPad = ISUtility.getXpathValues(doc, PARTPAD);
-					pifConfig.PartFieldLength = Int32.Parse(ISUtility.getXpathValues(doc, PARTFORMATLENGTH));
+					partFormatConfig.IsFormatPartNumber = Boolean.Parse(ISUtility.getXpathValues(doc, ISFORMATPARTNUMBER));
+					partFormatConfig.PartAlignment = ISUtility.getXpathValues(doc, PARTALIGNMENT).ToLowerInvariant();
+					partFormatConfig.PartPad = ISUtility.getXpathValues(doc, PARTPAD);
+					partFormatConfig.PartFieldLength = Int32.Parse(ISUtility.getXpathValues(doc, PARTFORMATLENGTH));
 				}
 				if (string.Equals(ISUtility.getXpathValues(doc, ISFORMATQTY),fieldTrue, StringComparison.InvariantCulture))
 				{
-					pifConfig.IsFormatQty = Boolean.Parse(ISUtility.getXpathValues(doc, ISFORMATQTY));
-					pifConfig.QtyAlignment = ISUtility.getXpathValues(doc, QTYALIGNMENT).ToLowerInvariant();
-					pifConfig.QtyPad = ISUtility.getXpathValues(doc, QTYPAD);
-					pifConfig.QtyFieldLength = Int32.Parse(ISUtility.getXpathValues(doc, QTYFIELDLENGTH));
+					partFormatConfig.IsFormatQty = Boolean.Parse(ISUtility.getXpathValues(doc, ISFORMATQTY));
+					partFormatConfig.QtyAlignment = ISUtility.getXpathValues(doc, QTYALIGNMENT).ToLowerInvariant();
+					partFormatConfig.QtyPad = ISUtility.getXpathValues(doc, QTYPAD);
+					partFormatConfig.QtyFieldLength = Int32.Parse(ISUtility.getXpathValues(doc, QTYFIELDLENGTH));
 				}
 				if (string.Equals(ISUtility.getXpathValues(doc, ISFORMATDESC), fieldTrue, StringComparison.InvariantCulture))
 				{
-					pifConfig.IsFormatDesc = Boolean.Parse(ISUtility.getXpathValues(doc, ISFORMATDESC));
+					partFormatConfig.IsFormatDesc = Boolean.Parse(ISUtility.getXpathValues(doc, ISFORMATDESC));
 					// The description and VIN groups parse the length before alignment and pad. A
 					// bad length in those groups therefore leaves the alignment and pad unset too,
 					// unlike the part and quantity groups.
-					pifConfig.DescFieldLength = Int32.Parse(ISUtility.getXpathValues(doc, DESCFIELDLENGTH));
-					pifConfig.DescAlignment = ISUtility.getXpathValues(doc, DESCALIGNMENT).ToLowerInvariant();
-					pifConfig.DescPad = ISUtility.getXpathValues(doc, DESCPAD);
+					partFormatConfig.DescFieldLength = Int32.Parse(ISUtility.getXpathValues(doc, DESCFIELDLENGTH));
+					partFormatConfig.DescAlignment = ISUtility.getXpathValues(doc, DESCALIGNMENT).ToLowerInvariant();
+					partFormatConfig.DescPad = ISUtility.getXpathValues(doc, DESCPAD);
 				}
 				if (string.Equals(ISUtility.getXpathValues(doc, ISFORMATVIN), fieldTrue, StringComparison.InvariantCulture))
 				{
-					pifConfig.IsFormatVIN = Boolean.Parse(ISUtility.getXpathValues(doc, ISFORMATVIN));
-					pifConfig.VinFieldLength = Int32.Parse(ISUtility.getXpathValues(doc, VINFIELDLENGTH));
-					pifConfig.VinAlignment = ISUtility.getXpathValues(doc, VINALIGNMENT).ToLowerInvariant();
-					pifConfig.VinPad = ISUtility.getXpathValues(doc, VINPAD);
+					partFormatConfig.IsFormatVIN = Boolean.Parse(ISUtility.getXpathValues(doc, ISFORMATVIN));
+					partFormatConfig.VinFieldLength = Int32.Parse(ISUtility.getXpathValues(doc, VINFIELDLENGTH));
+					partFormatConfig.VinAlignment = ISUtility.getXpathValues(doc, VINALIGNMENT).ToLowerInvariant();
+					partFormatConfig.VinPad = ISUtility.getXpathValues(doc, VINPAD);
 				}
 				
 				// The assignment is skipped only when the lookup result is null. An empty result
@@ -554,45 +554,45 @@ namespace SoltaLio.Pia
 				// Trailer, WriteMode and Encoding.
 				if (ISUtility.getXpathValues(doc, HEADER) != null)
 				{
-					pifConfig.Header = ISUtility.getXpathValues(doc, HEADER);
+					partFormatConfig.Header = ISUtility.getXpathValues(doc, HEADER);
 				}
 				if (ISUtility.getXpathValues(doc, RECORD) != null)
 				{
-					pifConfig.Record = ISUtility.getXpathValues(doc, RECORD);
+					partFormatConfig.Record = ISUtility.getXpathValues(doc, RECORD);
 				}
 				if (ISUtility.getXpathValues(doc, SEPARATOR) != null)
 				{
-					pifConfig.Separator = ISUtility.getXpathValues(doc, SEPARATOR);
+					partFormatConfig.Separator = ISUtility.getXpathValues(doc, SEPARATOR);
 				}
 				if (ISUtility.getXpathValues(doc, TRAILER) != null)
 				{
-					pifConfig.Trailer = ISUtility.getXpathValues(doc, TRAILER);
+					partFormatConfig.Trailer = ISUtility.getXpathValues(doc, TRAILER);
 				}
 				// MaxRecords must also be non-blank after Trim before it is parsed, so an element
 				// holding only spaces keeps the default instead of throwing. EscapeXml below is
 				// guarded the same way.
 				if (ISUtility.getXpathValues(doc, MAXRECORDS) != null && ISUtility.getXpathValues(doc, MAXRECORDS).Trim().Length > 0)
 				{
-					pifConfig.MaxRecords = Int32.Parse(ISUtility.getXpathValues(doc, MAXRECORDS));
+					partFormatConfig.MaxRecords = Int32.Parse(ISUtility.getXpathValues(doc, MAXRECORDS));
 				}
 				if (ISUtility.getXpathValues(doc, WRITEMODE) != null)
 				{
-					pifConfig.WriteMode = ISUtility.getXpathValues(doc, WRITEMODE);
+					partFormatConfig.WriteMode = ISUtility.getXpathValues(doc, WRITEMODE);
 				}
 				if (ISUtility.getXpathValues(doc, ENCODING) != null)
 				{
-					pifConfig.Encoding = ISUtility.getXpathValues(doc, ENCODING);
+					partFormatConfig.Encoding = ISUtility.getXpathValues(doc, ENCODING);
 				}
 				if (ISUtility.getXpathValues(doc, ESCAPEXML) != null && ISUtility.getXpathValues(doc, ESCAPEXML).Trim().Length > 0)
 				{
-					pifConfig.EscapeXml = Boolean.Parse(ISUtility.getXpathValues(doc, ESCAPEXML));
+					partFormatConfig.EscapeXml = Boolean.Parse(ISUtility.getXpathValues(doc, ESCAPEXML));
 				}
 			}
 			catch (Exception ex)
 			{
 				PIAConfigUtilities.log.Debug("Exception reading parts format data::" + ex.Message);
 			}
-			return pifConfig;
+			return partFormatConfig;
 		}
 
 		
