@@ -199,11 +199,11 @@ namespace SoltaLio
         public static string LICX_APPID_EXPR = "/AirAxBridgeRequest/RequestDataArea/Parameters/Parameter[Name='applicationId']/Value";
 
         /// <summary>
-        /// These two are also open-ended prefixes. For example, BASE64ENCODING + "'url']" gives the
+        /// These two are also open-ended prefixes. For example, PARAMETER_BY_NAME_EXPR + "'url']" gives the
         /// expression for Parameter[Name='url'].
         /// </summary>
         public static string BASE64ENCODING_ATTR_EXPR = "/AirAxBridgeRequest/RequestDataArea/Parameters/Parameter[@encoding=";
-        public static string BASE64ENCODING = "/AirAxBridgeRequest/RequestDataArea/Parameters/Parameter[Name=";
+        public static string PARAMETER_BY_NAME_EXPR = "/AirAxBridgeRequest/RequestDataArea/Parameters/Parameter[Name=";
 
         /// <summary>
         /// Each expression here selects the encoding attribute of the Value read by the matching

@@ -180,7 +180,7 @@ namespace SoltaLio
             string[] values = new string[names.Length];
             for (int index = 0; index < names.Length; index++)
             {
-                string expr = SoltaLioConstants.BASE64ENCODING + "'" + names[index] + "']/Value";
+                string expr = SoltaLioConstants.PARAMETER_BY_NAME_EXPR + "'" + names[index] + "']/Value";
                 values[index] = getValue(doc, expr, expr + "/@encoding");
             }
             requestBean.setName(names);

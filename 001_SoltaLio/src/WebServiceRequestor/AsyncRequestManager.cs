@@ -18,7 +18,7 @@ namespace SoltaLio.WebServiceRequestor
         /// Static lock object shared by all instances; it guards the counter and the dictionary
         /// insert in both createRequest overloads, and the lookup and removal in sendRequest.
         /// </summary>
-        private static readonly object _object = new object();
+        private static readonly object requestLock = new object();
         /// <summary>
         /// Next request number; it starts at 0, so the first call gets 0, the next 1, and so on.
         /// </summary>
@@ -29,7 +29,7 @@ namespace SoltaLio.WebServiceRequestor
         public int createRequest(String method, String url, String xmlRequest, String httpHeaders)
         {
             int requestId;
-            lock (_object)
+            lock (requestLock)
             {//Locking the ID to get the unique ID
                 // Post-increment returns the old value: with ID at 3, this request gets 3 and ID
                 // becomes 4.
@@ -43,7 +43,7 @@ namespace SoltaLio.WebServiceRequestor
         public int createRequest(String method, String url, String xmlRequest, String httpHeaders, int readTimeOut, int connectTimeOut)
         {
             int requestId;
-            lock (_object)
+            lock (requestLock)
             {//Locking the ID to get the unique ID
                 requestId = ID++;
                 AsyncRequest request = new AsyncRequest(method, url, xmlRequest, httpHeaders, requestId, readTimeOut, connectTimeOut);
@@ -56,7 +56,7 @@ namespace SoltaLio.WebServiceRequestor
         public void sendRequest(IWebServiceRequestor webServiceRequestor, int requestId)
         {
             AsyncRequest asyncRequest = null;
-            lock (_object)
+            lock (requestLock)
             {
             // An unknown or already-sent number leaves asyncRequest null, so nothing is sent and
             // no listener is told.

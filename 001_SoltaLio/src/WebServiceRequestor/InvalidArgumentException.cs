@@ -15,7 +15,7 @@ namespace SoltaLio.WebServiceRequestor
         {
         }
 
-        public InvalidArgumentException(String arg0) : base(arg0)
+        public InvalidArgumentException(String message) : base(message)
         {
         }
     }

@@ -103,14 +103,14 @@ namespace SoltaLio.WebServiceRequestor
         public int sendAsyncRequest(String method, String url, String xmlRequest, String httpHeaders, int readTimeOut, int connectTimeOut)
         {
             log.Debug("WebServiceRequestor::sendAsyncRequest enter");
-            IXmlHttpRequest xmlHttpRequest = getXmlHttpRequest();
+            IXmlHttpRequest request = getXmlHttpRequest();
             try
             {
                 if (httpHeaders != null && !httpHeaders.Equals(""))
                 {
                     foreach (KeyValuePair<string, string> pair in createHttpHeadersMap(httpHeaders))
                     {
-                        xmlHttpRequest.addHttpHeader(pair.Key, pair.Value);
+                        request.addHttpHeader(pair.Key, pair.Value);
 
                     }
                 }
@@ -118,7 +118,7 @@ namespace SoltaLio.WebServiceRequestor
 
                 // The timeouts are stored on the shared request object before sending, so they
                 // also apply to later calls that pass none.
-                IXmlHttpResponse response = xmlHttpRequest.send(method, url, xmlRequest, readTimeOut, connectTimeOut);
+                IXmlHttpResponse response = request.send(method, url, xmlRequest, readTimeOut, connectTimeOut);
                 if (response != null)
                 {
                     xmlResponse = response.toJSONString();
@@ -129,7 +129,7 @@ namespace SoltaLio.WebServiceRequestor
             catch (Exception e)
             {
                 log.Error("WebServiceRequestor::sendAsyncRequest exception caught >> " + e.Message);
-                setXmlResponse(xmlHttpRequest.getResponse().toJSONString());
+                setXmlResponse(request.getResponse().toJSONString());
             }
             return 1;
         }

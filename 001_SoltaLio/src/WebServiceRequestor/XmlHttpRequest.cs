@@ -45,10 +45,10 @@ namespace SoltaLio.WebServiceRequestor
         /// Media type for POST bodies. A Content-Type entry in httpHeaders overwrites it during
         /// internal_send, and the new value stays for later calls.
         /// </summary>
-        private string contentType = "text/xml";
+        private string contentType = DEFAULT_CONTENT_TYPE;
         private const string CONTENT_TYPE = "Content-Type";
         private static string DEFAULT_CONTENT_TYPE = "text/xml";
-        private string encoding = "utf-8";
+        private string encoding = DEFAULT_ENCODING;
         private static string DEFAULT_ENCODING = "utf-8";
         private static string DEFAULT_METHOD = "POST";
         /// <summary>
@@ -336,13 +336,13 @@ namespace SoltaLio.WebServiceRequestor
 
                 // for .NET 4.0 default WebProxy is different depending on architecture
                 // see https://social.msdn.microsoft.com/Forums/vstudio/en-US/3ac3cc7c-53a4-4710-8a10-5713ab191c68/different-default-settings-for-systemnethttpclient-for-x64-vs-x86-builds?forum=csharpgeneral
-                HttpClientHandler x = new HttpClientHandler()
+                HttpClientHandler httpClientHandler = new HttpClientHandler()
                 {
                     Proxy = WebRequest.DefaultWebProxy
                 };
                 // BaseAddress holds the full URL. The request message below has no URI of its own,
                 // so HttpClient sends to this address.
-                httpClient = new HttpClient(x)
+                httpClient = new HttpClient(httpClientHandler)
                 {
                     BaseAddress = address
                 };
