@@ -30,7 +30,7 @@ namespace SoltaLio
 		/// </summary>
 		/// <param name="sender">the button that was pressed.</param>
 		/// <param name="e">button args.</param>
-        private void button1_Click(object sender, EventArgs e)
+        private void btnClear_Click(object sender, EventArgs e)
         {
             Logger.Text = "";
         }
@@ -63,8 +63,8 @@ namespace SoltaLio
         {
             if (Logger.InvokeRequired)
             {
-                AppendTextCallback stcb = AppendText;
-                BeginInvoke(stcb, new object[] { value });
+                AppendTextCallback callback = AppendText;
+                BeginInvoke(callback, new object[] { value });
             }
             else
             {
@@ -133,7 +133,7 @@ namespace SoltaLio
             this.btnClear.TabIndex = 1;
             this.btnClear.Text = "Clear";
             this.btnClear.UseVisualStyleBackColor = true;
-            this.btnClear.Click += new EventHandler(this.button1_Click);
+            this.btnClear.Click += new EventHandler(this.btnClear_Click);
 
             this.btnHide.Location = new Point(493, 615);
             this.btnHide.Margin = new Padding(3, 2, 3, 2);

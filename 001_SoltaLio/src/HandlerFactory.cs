@@ -19,7 +19,7 @@ namespace SoltaLio
         /// Holds the one monitoring handler, created lazily, so that a stop request reaches the
         /// same object that a start request used.
         /// </summary>
-        private static Handler LaunchEPC;
+        private static Handler launchEpcMonitoringHandler;
 
         /// <summary>
         /// The comparisons are case-sensitive calls to handler.Equals, so a null name throws
@@ -80,11 +80,11 @@ namespace SoltaLio
             else if (handler.Equals(SoltaLioConstants.LAUNCH_EPC_MONITOR_HANDLER))
             {
                 // Created only on the first request. Every later request gets the same instance.
-                if (LaunchEPC == null)
+                if (launchEpcMonitoringHandler == null)
                 {
-                    LaunchEPC = new LaunchEpcMonitoringHandler();
+                    launchEpcMonitoringHandler = new LaunchEpcMonitoringHandler();
                 }
-                objReturn =  LaunchEPC;
+                objReturn =  launchEpcMonitoringHandler;
             }
             else
             {

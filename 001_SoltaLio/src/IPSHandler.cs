@@ -96,13 +96,13 @@ namespace SoltaLio
                 }
                 else
                 {
-                    returnData = createFault(request, "IPSHandler processRequest unable to handle method named '" + method + "'", "500");
+                    returnData = createFault(request, "IPSHandler processRequest unable to handle method named '" + method + "'", SoltaLioConstants.ERROR_CODE_500);
                 }
             }
-            catch (Exception t)
+            catch (Exception ex)
             {
-                log.Error("Error in IPSHandler " + t);
-                returnData = createFault(request, t.Message, "500");
+                log.Error("Error in IPSHandler " + ex);
+                returnData = createFault(request, ex.Message, SoltaLioConstants.ERROR_CODE_500);
             }
             ISUtility.LogToConsole(returnData);
             return returnData;

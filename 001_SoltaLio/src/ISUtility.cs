@@ -272,10 +272,10 @@ namespace SoltaLio
             return decodedString;
         }
 
-        public static string[] getXpathValuesArray(string fileName, string expression)
+        public static string[] getXpathValuesArray(string xmlContent, string expression)
         {
             XmlDocument doc = new XmlDocument();
-            doc.LoadXml(fileName);
+            doc.LoadXml(xmlContent);
             XmlNode root = doc.DocumentElement;
             XmlNamespaceManager nsmgr = new XmlNamespaceManager(doc.NameTable);
             XmlNodeList xmlNodeList = root.SelectNodes(expression, nsmgr);

@@ -17,10 +17,10 @@ namespace SoltaLio
         private ILaunchEPCHelper launchEPCHelper = new LaunchEPCHelper();
 
 
-        private string isOEMEncoded;
-        private string isHandlerEncoded;
-        private string isParamEcoded;
-        private string isValueEncoded;
+        private string oemEncoding;
+        private string handlerEncoding;
+        private string paramNameEncoding;
+        private string paramValueEncoding;
 
         /// <summary>
         /// Sets the LaunchEpcHelper instance. This will be used by unit tests to test the methods isolation
@@ -161,12 +161,12 @@ namespace SoltaLio
             request = new LaunchEpcRequestBean();
             request.setDestination(handler);
             readCommonRequestParameters(requestDocument, request);
-            isOEMEncoded = ISUtility.getXpathValues(requestDocument, SoltaLioConstants.LAUNCH_EPC_OEM_EXPR_ENCODING);
-            isHandlerEncoded = ISUtility.getXpathValues(requestDocument, SoltaLioConstants.LAUNCH_EPC_HANDLER_EXPR_ENCODING);
-            isParamEcoded = ISUtility.getXpathValues(requestDocument, SoltaLioConstants.LAUNCH_EPC_PARAMETER_NAME_EXPR_ENCODING);
-            isValueEncoded = ISUtility.getXpathValues(requestDocument, SoltaLioConstants.LAUNCH_EPC_PARAMETER_VALUE_EXPR_ENCODING);
+            oemEncoding = ISUtility.getXpathValues(requestDocument, SoltaLioConstants.LAUNCH_EPC_OEM_EXPR_ENCODING);
+            handlerEncoding = ISUtility.getXpathValues(requestDocument, SoltaLioConstants.LAUNCH_EPC_HANDLER_EXPR_ENCODING);
+            paramNameEncoding = ISUtility.getXpathValues(requestDocument, SoltaLioConstants.LAUNCH_EPC_PARAMETER_NAME_EXPR_ENCODING);
+            paramValueEncoding = ISUtility.getXpathValues(requestDocument, SoltaLioConstants.LAUNCH_EPC_PARAMETER_VALUE_EXPR_ENCODING);
 
-            if (isOEMEncoded != null && isOEMEncoded.Equals(SoltaLioConstants.ENCODING_TYPE))
+            if (oemEncoding != null && oemEncoding.Equals(SoltaLioConstants.ENCODING_TYPE))
             {
                 request.setOemId(ISUtility.decode(ISUtility.getXpathValues(requestDocument, SoltaLioConstants.LAUNCH_EPC_OEM_EXPR)));
             }
@@ -175,7 +175,7 @@ namespace SoltaLio
                 request.setOemId(ISUtility.getXpathValues(requestDocument, SoltaLioConstants.LAUNCH_EPC_OEM_EXPR));
             }
 
-            if (isHandlerEncoded != null && isHandlerEncoded.Equals(SoltaLioConstants.ENCODING_TYPE))
+            if (handlerEncoding != null && handlerEncoding.Equals(SoltaLioConstants.ENCODING_TYPE))
             {
                 request.setLaunchHandler(ISUtility.decode(ISUtility.getXpathValues(requestDocument, SoltaLioConstants.LAUNCH_EPC_HANDLER_EXPR)));
             }
@@ -184,7 +184,7 @@ namespace SoltaLio
                 request.setLaunchHandler(ISUtility.getXpathValues(requestDocument, SoltaLioConstants.LAUNCH_EPC_HANDLER_EXPR));
             }
 
-            if (isParamEcoded != null && isParamEcoded.Equals(SoltaLioConstants.ENCODING_TYPE))
+            if (paramNameEncoding != null && paramNameEncoding.Equals(SoltaLioConstants.ENCODING_TYPE))
             {
                 request.setParameterName(ISUtility.decode(ISUtility.getXpathValues(requestDocument, SoltaLioConstants.LAUNCH_EPC_PARAMETER_NAME_EXPR)));
             }
@@ -193,7 +193,7 @@ namespace SoltaLio
                 request.setParameterName(ISUtility.getXpathValues(requestDocument, SoltaLioConstants.LAUNCH_EPC_PARAMETER_NAME_EXPR));
             }
 
-            if (isValueEncoded != null && isValueEncoded.Equals(SoltaLioConstants.ENCODING_TYPE))
+            if (paramValueEncoding != null && paramValueEncoding.Equals(SoltaLioConstants.ENCODING_TYPE))
             {
                 request.setParameterValue(ISUtility.decode(ISUtility.getXpathValues(requestDocument, SoltaLioConstants.LAUNCH_EPC_PARAMETER_VALUE_EXPR)));
             }
@@ -216,22 +216,22 @@ namespace SoltaLio
         public string createResponse(LaunchEpcRequestBean request, string requestData)
         {
             XmlDocument requestDocument = getDocumentFromRequest(requestData);
-            StringBuilder launcEpcResponse = new StringBuilder();
-            launcEpcResponse.Append("<AirAxBridgeResponse Version = \"" + SecurityElement.Escape(request.getVersion()) + "\">\n");
-            createCommonResponseParameters(launcEpcResponse, request);
-            launcEpcResponse.Append("<ResponseDataArea>\n");
+            StringBuilder launchEpcResponse = new StringBuilder();
+            launchEpcResponse.Append("<AirAxBridgeResponse Version = \"" + SecurityElement.Escape(request.getVersion()) + "\">\n");
+            createCommonResponseParameters(launchEpcResponse, request);
+            launchEpcResponse.Append("<ResponseDataArea>\n");
             if (request.getLaunchEpcResponse() != null)
             {
-                launcEpcResponse.Append(" \t<ReturnValue>" + SecurityElement.Escape(request.getLaunchEpcResponse().Trim()) + "</ReturnValue>\n");
+                launchEpcResponse.Append(" \t<ReturnValue>" + SecurityElement.Escape(request.getLaunchEpcResponse().Trim()) + "</ReturnValue>\n");
             }
             else
             {
-                launcEpcResponse.Append(" \t<ReturnValue>" + request.getLaunchEpcResponse() + "</ReturnValue>\n");
+                launchEpcResponse.Append(" \t<ReturnValue>" + request.getLaunchEpcResponse() + "</ReturnValue>\n");
             }
 
-            launcEpcResponse.Append("</ResponseDataArea>\n");
-            launcEpcResponse.Append("</AirAxBridgeResponse>\n");
-            return launcEpcResponse.ToString();
+            launchEpcResponse.Append("</ResponseDataArea>\n");
+            launchEpcResponse.Append("</AirAxBridgeResponse>\n");
+            return launchEpcResponse.ToString();
 
         }
 
@@ -254,7 +254,7 @@ namespace SoltaLio
             launchEpcLog.Append("\t<Parameter>\n");
             launchEpcLog.Append("\t\t<Name>oem</Name>\n");
 
-            if (isOEMEncoded != null && isOEMEncoded.Equals(SoltaLioConstants.ENCODING_TYPE))
+            if (oemEncoding != null && oemEncoding.Equals(SoltaLioConstants.ENCODING_TYPE))
             {
                 launchEpcLog.Append("<Value encoding =\"" + SoltaLioConstants.ENCODING_TYPE + "\">" + ISUtility.getXpathValues(requestDocument, SoltaLioConstants.LAUNCH_EPC_OEM_EXPR) + "</Value>\n");
             }
@@ -267,7 +267,7 @@ namespace SoltaLio
             launchEpcLog.Append("\t</Parameter>\n");
             launchEpcLog.Append("\t<Parameter>\n");
             launchEpcLog.Append("\t\t<Name>handler</Name>\n");
-            if (isHandlerEncoded != null && isHandlerEncoded.Equals(SoltaLioConstants.ENCODING_TYPE))
+            if (handlerEncoding != null && handlerEncoding.Equals(SoltaLioConstants.ENCODING_TYPE))
             {
                 launchEpcLog.Append("<Value encoding =\"" + SoltaLioConstants.ENCODING_TYPE + "\">" + ISUtility.getXpathValues(requestDocument, SoltaLioConstants.LAUNCH_EPC_HANDLER_EXPR) + "</Value>\n");
             }
@@ -280,7 +280,7 @@ namespace SoltaLio
             launchEpcLog.Append("\t</Parameter>\n");
             launchEpcLog.Append("\t<Parameter>\n");
             launchEpcLog.Append("\t\t<Name>paramName</Name>\n");
-            if (isParamEcoded != null && isParamEcoded.Equals(SoltaLioConstants.ENCODING_TYPE))
+            if (paramNameEncoding != null && paramNameEncoding.Equals(SoltaLioConstants.ENCODING_TYPE))
             {
                 launchEpcLog.Append("<Value encoding =\"" + SoltaLioConstants.ENCODING_TYPE + "\">" + ISUtility.getXpathValues(requestDocument, SoltaLioConstants.LAUNCH_EPC_PARAMETER_NAME_EXPR) + "</Value>\n");
             }
@@ -293,7 +293,7 @@ namespace SoltaLio
             launchEpcLog.Append("\t</Parameter>\n");
             launchEpcLog.Append("\t<Parameter>\n");
             launchEpcLog.Append("\t\t<Name>paramValue</Name>\n");
-            if (isValueEncoded != null && isValueEncoded.Equals(SoltaLioConstants.ENCODING_TYPE))
+            if (paramValueEncoding != null && paramValueEncoding.Equals(SoltaLioConstants.ENCODING_TYPE))
             {
                 launchEpcLog.Append("<Value encoding =\"" + SoltaLioConstants.ENCODING_TYPE + "\">" + ISUtility.getXpathValues(requestDocument, SoltaLioConstants.LAUNCH_EPC_PARAMETER_VALUE_EXPR) + "</Value>\n");
             }
@@ -326,17 +326,17 @@ namespace SoltaLio
             if (methodName.Equals(SoltaLioConstants.LAUNCH_EPC_SET_PARAMETER_FUNCTION))
             {
                 launchEPCHelper.setParameter(OemId, namedPipe, namedPipeValue);
-                LaunchEpcResponse = "Successful";
+                LaunchEpcResponse = SoltaLioConstants.SUCCESSFUL;
             }
             else if (methodName.Equals(SoltaLioConstants.LAUNCH_EPC_IS_OEM_REGISTERED_FUNCTION))
             {
                 if (launchEPCHelper.isOEMRegistered(OemId))
                 {
-                    LaunchEpcResponse = "Successful";
+                    LaunchEpcResponse = SoltaLioConstants.SUCCESSFUL;
                 }
                 else
                 {
-                    LaunchEpcResponse = "NotSuccessful";
+                    LaunchEpcResponse = SoltaLioConstants.NOTSUCCESSFUL;
                 }
             }
             else if (methodName.Equals(SoltaLioConstants.LAUNCH_EPC_GET_PARAMETER_FUNCTION))
@@ -348,7 +348,7 @@ namespace SoltaLio
                 }
                 else
                 {
-                    LaunchEpcResponse = "NotSuccessful";
+                    LaunchEpcResponse = SoltaLioConstants.NOTSUCCESSFUL;
                 }
             }
             return LaunchEpcResponse;

@@ -32,8 +32,8 @@ namespace SoltaLio
         // Creating Launch EPC Object
         LaunchEpcHandler launchEpcHandler = new LaunchEpcHandler();
 
-        // Attribute to store OEM ID obtained from RequestBean object
-        private string isOEMEncoded;
+        // Encoding attribute of the OEM ID parameter in the request
+        private string oemEncoding;
 
         //flag to determine Launch Epc registered or not
         public bool isOEMRegistered;
@@ -88,11 +88,11 @@ namespace SoltaLio
                 if (method.Equals(SoltaLioConstants.MONITOR_EPC, StringComparison.CurrentCultureIgnoreCase))
                 {
                     log.Debug("OEM Registration Check for" + request.getOemId());
-                    string isOEMRegisted = launchEpcHandler.namedPipeConfiguration(SoltaLioConstants.LAUNCH_EPC_IS_OEM_REGISTERED_FUNCTION, request.getOemId(), null, null);
+                    string oemRegistrationStatus = launchEpcHandler.namedPipeConfiguration(SoltaLioConstants.LAUNCH_EPC_IS_OEM_REGISTERED_FUNCTION, request.getOemId(), null, null);
 
-                    log.Debug("<-- isOEMRegisted -->" + isOEMRegisted);
+                    log.Debug("<-- isOEMRegisted -->" + oemRegistrationStatus);
 
-                    if (isOEMRegisted.Equals(SoltaLioConstants.SUCCESSFUL, StringComparison.CurrentCultureIgnoreCase))
+                    if (oemRegistrationStatus.Equals(SoltaLioConstants.SUCCESSFUL, StringComparison.CurrentCultureIgnoreCase))
                     {
                         // incase OEM is registered, check if named pipe is not created
                         log.Debug("Named Pipe Check for OEM :" + request.getOemId());
@@ -115,7 +115,7 @@ namespace SoltaLio
 
                                 // Start Timeout Thread
                                 Thread thread = new Thread(this.consumer);
-                                thread.Name = request.getOemId() as String;
+                                thread.Name = request.getOemId();
                                 log.Debug("Starting lock for Thread Name :: " + thread.Name);
                                 this.addToDict(thread.Name, thread);
                                 thread.Start();
@@ -134,7 +134,7 @@ namespace SoltaLio
 
                                 // Start Timeout Thread
                                 Thread thread = new Thread(this.consumer);
-                                thread.Name = request.getOemId() as String;
+                                thread.Name = request.getOemId();
                                 log.Debug("Starting lock for Thread Name :: " + thread.Name);
                                 this.addToDict(thread.Name, thread);
                                 thread.Start();
@@ -149,7 +149,7 @@ namespace SoltaLio
                         {
                             // Start Timeout Thread
                             Thread thread = new Thread(this.consumer);                            
-                            thread.Name = request.getOemId() as String;
+                            thread.Name = request.getOemId();
                             log.Debug("Starting lock for Thread Name :: " + thread.Name);
                             this.addToDict(thread.Name, thread);                            
                             thread.Start();
@@ -198,8 +198,7 @@ namespace SoltaLio
 
                                 Thread thr = threadPool[request.getOemId()];
                                 log.Debug("Fetch thread from thread pool " + thr.Name);
-                                Thread thrLock = thr;
-                                lock (thrLock)
+                                lock (thr)
                                 {
                                     Queue<string> oemQueue = queue.GetOrAdd(request.getOemId(), new Queue<string>());
                                     lock (oemQueue)
@@ -228,13 +227,13 @@ namespace SoltaLio
                 }
                 else
                 {
-                    responseString = createFault(request, "LaunchEpcMonitoringHandler processRequest unable to handle method named '" + method + "'", "500");
+                    responseString = createFault(request, "LaunchEpcMonitoringHandler processRequest unable to handle method named '" + method + "'", SoltaLioConstants.ERROR_CODE_500);
                 }
             }
             catch (Exception e)
             {
                 log.Error("Error in LaunchEpcMonitoringHandler " + e);
-                responseString = createFault(request, e.Message, "500");
+                responseString = createFault(request, e.Message, SoltaLioConstants.ERROR_CODE_500);
             }
 
             return responseString;
@@ -307,9 +306,9 @@ namespace SoltaLio
 
             readCommonRequestParameters(xmlReq, launchEpcMonitoringRequestBean);
 
-            isOEMEncoded = ISUtility.getXpathValues(xmlReq, SoltaLioConstants.LAUNCH_EPC_OEM_EXPR_ENCODING);
+            oemEncoding = ISUtility.getXpathValues(xmlReq, SoltaLioConstants.LAUNCH_EPC_OEM_EXPR_ENCODING);
 
-            if (isOEMEncoded != null && isOEMEncoded.Equals(SoltaLioConstants.ENCODING_TYPE, StringComparison.CurrentCultureIgnoreCase))
+            if (oemEncoding != null && oemEncoding.Equals(SoltaLioConstants.ENCODING_TYPE, StringComparison.CurrentCultureIgnoreCase))
             {
                 launchEpcMonitoringRequestBean.setOemId(ISUtility.decode(ISUtility.getXpathValues(xmlReq, SoltaLioConstants.LAUNCH_EPC_OEM_EXPR)));
             }
@@ -358,18 +357,18 @@ namespace SoltaLio
                 this.WrapperHost = new ServiceHost(launchEPCController);
 
                 // Configure the service host to include exception details in faults.
-                ServiceDebugBehavior stp = WrapperHost.Description.Behaviors.Find<ServiceDebugBehavior>();
-                if (stp == null)
+                ServiceDebugBehavior debugBehavior = WrapperHost.Description.Behaviors.Find<ServiceDebugBehavior>();
+                if (debugBehavior == null)
                 {
                     WrapperHost.Description.Behaviors.Add(new ServiceDebugBehavior() { IncludeExceptionDetailInFaults = true });
 
                 }
                 else
                 {
-                    if (!stp.IncludeExceptionDetailInFaults)
+                    if (!debugBehavior.IncludeExceptionDetailInFaults)
                     {
                         // this is to allow the Exception details to be sent to client.
-                        stp.IncludeExceptionDetailInFaults = true;
+                        debugBehavior.IncludeExceptionDetailInFaults = true;
                     }
                 }
 
@@ -453,25 +452,25 @@ namespace SoltaLio
 
             channel = ChannelFactory<LaunchEPCInterface>.CreateChannel(binding, address);
 
-            bool connection;
+            bool isAlive;
             try
             {
-                connection = channel.IsAlive();
+                isAlive = channel.IsAlive();
             }
             catch (Exception e)
             {
                 log.Error(e.Message);
-                connection = false;
+                isAlive = false;
             }
             ((IClientChannel)channel).Abort();
-            return connection;
+            return isAlive;
         }
 
         // this function is to block the thread as a consumer for each thread for each OEM with timeout.
         public void consumer()
         {
             Thread thread = Thread.CurrentThread;
-            Queue<string> queue = this.queue.GetOrAdd(thread.Name, new Queue<string>());
+            Queue<string> oemQueue = this.queue.GetOrAdd(thread.Name, new Queue<string>());
             lock (thread)
             {
                 log.Debug("Start consuming for :: " + thread.Name);
@@ -479,16 +478,16 @@ namespace SoltaLio
             }
             log.Debug("lock ends");
 
-            lock (queue)
+            lock (oemQueue)
             {
-            if (!queue.Any())
+            if (!oemQueue.Any())
             {
                 log.Debug("Writing Timeout Response");
                 respFromNamedPipe[thread.Name] = "Request Timeout! No launch parameters received";
             }
             else
             {
-                respFromNamedPipe[thread.Name] = FileWritingUtility.escapeXmlEntities(queue.Dequeue());
+                respFromNamedPipe[thread.Name] = FileWritingUtility.escapeXmlEntities(oemQueue.Dequeue());
                 log.Debug("consuming : " + respFromNamedPipe[thread.Name]);
             }            
             }

@@ -142,12 +142,12 @@ namespace SoltaLio
         /// Does nothing until ShowDebugConsole has created a window, or after that window has been
         /// disposed.
         /// </summary>
-        public static void LogToConsole(string log)
+        public static void LogToConsole(string message)
         {
             if (debugForm != null && !debugForm.IsDisposed)
             {
                 string timestamp = DateTime.Now.ToString("MM/dd/yyyy hh:mm:ss");
-                debugForm.AppendText("\n" + timestamp + " [] " + log);
+                debugForm.AppendText("\n" + timestamp + " [] " + message);
             }
         }
 
@@ -160,18 +160,18 @@ namespace SoltaLio
         {
             AuthenticationDialog.AuthenticationDialogResult authenticationResult = null;
 
-            System.Threading.Thread t = new System.Threading.Thread(() =>
+            System.Threading.Thread dialogThread = new System.Threading.Thread(() =>
             {
-                AuthenticationDialog ad = new AuthenticationDialog(proxyString, StringsResources);
-                ad.ShowDialog();
-                authenticationResult = ad.getResults();
-                ad.Dispose();
+                AuthenticationDialog dialog = new AuthenticationDialog(proxyString, StringsResources);
+                dialog.ShowDialog();
+                authenticationResult = dialog.getResults();
+                dialog.Dispose();
             }
             );
-            t.SetApartmentState(System.Threading.ApartmentState.STA);
-            t.IsBackground = true;
-            t.Start();
-            t.Join();
+            dialogThread.SetApartmentState(System.Threading.ApartmentState.STA);
+            dialogThread.IsBackground = true;
+            dialogThread.Start();
+            dialogThread.Join();
             return authenticationResult;
         }
     }

@@ -6,17 +6,17 @@ namespace SoltaLio.Domain
 {
 	public class IPSRequestBean: RequestBean
 	{
-		private string IPSVersionResponse;
+		private string ipsVersionResponse;
 		private string parameterName;
 		private string parameterValue;
 
 		public string getIPSVersionResponse()
 		{
-			return this.IPSVersionResponse;
+			return this.ipsVersionResponse;
 		}
-		public void setIPSVersionResponse(string iPSVersionResponse)
+		public void setIPSVersionResponse(string ipsVersionResponse)
 		{
-			this.IPSVersionResponse = iPSVersionResponse;
+			this.ipsVersionResponse = ipsVersionResponse;
 		}
 
 		public string getParameterName()

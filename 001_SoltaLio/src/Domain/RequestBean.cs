@@ -26,10 +26,7 @@ namespace SoltaLio.Domain
 		private  string clientId;
 		private  string localConnection;
 		private	 string version;
-		/// <summary>
-		/// Reached through getTabId and setTabId, whose spelling differs from the field name.
-		/// </summary>
-		private  string tabID;
+		private  string tabId;
 
 		public string getVersion()
 		{
@@ -133,12 +130,12 @@ namespace SoltaLio.Domain
 		
 		public string getTabId()
 		{
-			return this.tabID;
+			return this.tabId;
 		}
 
 		public void setTabId(string tabId)
 		{
-			this.tabID = tabId;
+			this.tabId = tabId;
 		}
 	}
 }

@@ -74,7 +74,7 @@ namespace SoltaLio.LaunchEpc
         }
 
         /// <summary>
-        /// gteVersion method returns the LaunchEPC version installed on the machine
+        /// getVersion method returns the LaunchEPC version installed on the machine
         /// </summary>
         /// <returns> version </returns>
         /// <exception cref="LaunchEPCRegException">  </exception>
@@ -221,7 +221,7 @@ namespace SoltaLio.LaunchEpc
         {
             // Never set to false: true comes back whenever UnRegisterOem returns, and a failure
             // arrives only as an exception.
-            var isOEMRegistered = true;
+            var isOEMUnregistered = true;
             if (oemId == null)
             {
                 throw new LaunchEPCRegException(PARAMETER_MUST_NOT_BE_NULL + ", oemId");
@@ -240,7 +240,7 @@ namespace SoltaLio.LaunchEpc
             {
                throw new LaunchEPCRegException(e.Message);
             }
-            return isOEMRegistered;
+            return isOEMUnregistered;
         }
     }
 }

@@ -21,22 +21,22 @@ namespace SoltaLio.MonitorLaunchEPC
     {
         private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
         public Queue<string> queue;
-        private Dictionary<string, Thread> tpool;
+        private Dictionary<string, Thread> threadPool;
 
         public Dictionary<string, Thread> Tpool
         {
-            get => tpool;
-            set => tpool = value;
+            get => threadPool;
+            set => threadPool = value;
         }
 
         public LaunchEPCController()
         {
         }
 
-        public LaunchEPCController(Queue<string> sharedQueue, Dictionary<string, Thread> tpool)
+        public LaunchEPCController(Queue<string> sharedQueue, Dictionary<string, Thread> threadPool)
         {
             queue = sharedQueue;
-            this.tpool = tpool;
+            this.threadPool = threadPool;
         }
 
 
@@ -93,7 +93,7 @@ namespace SoltaLio.MonitorLaunchEPC
         {
             if (launchParameter != null && launchParameter.Length > 0)
             {
-                string[] parameters;
+                string[] keyAndValue;
                 int index = launchParameter.IndexOf(":", 0);
                 if (index > 0)
                 {
@@ -102,10 +102,10 @@ namespace SoltaLio.MonitorLaunchEPC
                 string[] launchParameters = launchParameter.Split(new char[] { '&' });
                 foreach (String parameter in launchParameters)
                 {
-                    parameters = parameter.Split(new char[] { '=' });
-                    if (parameters[0] == key)
+                    keyAndValue = parameter.Split(new char[] { '=' });
+                    if (keyAndValue[0] == key)
                     {
-                        return parameters[1];
+                        return keyAndValue[1];
                     }
                 }
             }
