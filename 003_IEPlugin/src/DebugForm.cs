@@ -43,8 +43,8 @@ namespace IEPlugin
         {
             if (InOutText.InvokeRequired)
             {
-                AppendTextCallback stcb = AppendText;
-                BeginInvoke(stcb, new object[] { value });
+                AppendTextCallback callback = AppendText;
+                BeginInvoke(callback, new object[] { value });
             }
             else
             {

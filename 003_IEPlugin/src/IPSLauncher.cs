@@ -131,7 +131,7 @@ namespace IEPlugin
 
             try
             {
-                string executableName = GetIPSInstallDirectory();
+                string executableName = GetIPSExecutablePath();
 
                 if (executableName.Length <= 0)
                 {
@@ -250,7 +250,7 @@ namespace IEPlugin
                 Connect();
             }
 
-            GetIPSInstallDirectory();
+            GetIPSExecutablePath();
             requestCounter++;
             LogToConsole("\n======== Request " + requestCounter + " ========");
             LogToConsole(Environment.NewLine);
@@ -260,7 +260,7 @@ namespace IEPlugin
             String requestReceieved = Base64Decode(request);
 
             XmlDocument doc = new XmlDocument();
-            doc.LoadXml(UnscapeXmlValue(requestReceieved));
+            doc.LoadXml(EscapeStrayAmpersands(requestReceieved));
 
             if (requestReceieved.Contains(LONGPOLLMETHOD) && isLaunchMonitorStarted)
             {
@@ -321,7 +321,7 @@ namespace IEPlugin
                             String sender = "";
 
                             XmlDocument doc = new XmlDocument();
-                            doc.LoadXml(UnscapeXmlValue(response));
+                            doc.LoadXml(EscapeStrayAmpersands(response));
                             XmlNodeList longPollingResponseData = doc.SelectNodes(LONGPOLLRESPONSEDATA);
                             XmlNodeList responseMessage = doc.SelectNodes(ROOTRESPONSE);
 
@@ -377,8 +377,7 @@ namespace IEPlugin
 
         public static string Base64Decode(string base64EncodedData)
         {
-            var base64EncodedBytes = System.Convert.FromBase64String(base64EncodedData);
-            return System.Text.Encoding.UTF8.GetString(base64EncodedBytes);
+            return System.Text.Encoding.UTF8.GetString(System.Convert.FromBase64String(base64EncodedData));
         }
 
         public static string Base64Encode(string decodedString)
@@ -417,7 +416,7 @@ namespace IEPlugin
             k.Close();
         }
 
-        private string GetIPSInstallDirectory()
+        private string GetIPSExecutablePath()
         {
             String installedLocationPath = "";
             try
@@ -516,7 +515,7 @@ namespace IEPlugin
             sb.Append("</RequestDataArea>\n");
             sb.Append("</AirAxBridgeRequest>\n");
 
-            LogToConsole("LongPollingRequest::" + sb?.ToString());
+            LogToConsole("LongPollingRequest::" + sb.ToString());
 
             return sb.ToString();
         }
@@ -537,7 +536,7 @@ namespace IEPlugin
             return Base64Encode(pollingAlreadyExecutingXmlResponse.Replace("/ &lt;/ g", "<").Replace("/ &gt;/ g", ">"));
         }
 
-        public static string UnscapeXmlValue(string xmlString)
+        public static string EscapeStrayAmpersands(string xmlString)
         {
             if (xmlString == null)
             {
