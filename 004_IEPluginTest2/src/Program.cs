@@ -13,9 +13,9 @@ internal class Program
             // Late-bound creation by ProgID means this tool needs no reference to the plugin
             // assembly. If the ProgID is not registered, GetTypeFromProgID returns null and
             // CreateInstance throws ArgumentNullException, which the handler below does not catch.
-            dynamic IEPlugin = Activator.CreateInstance(Type.GetTypeFromProgID("IEPlugin.IPSLauncher"));
+            dynamic launcher = Activator.CreateInstance(Type.GetTypeFromProgID("IEPlugin.IPSLauncher"));
             Console.WriteLine("Calling GetPluginVersion()");
-            Console.WriteLine(IEPlugin.GetPluginVersion());
+            Console.WriteLine(launcher.GetPluginVersion());
             Console.WriteLine("Done");
         }
         catch (FileNotFoundException e)
