@@ -194,16 +194,16 @@ namespace SoltaLio.WebServiceRequestor
         {
             // from MSDN sample - need to run in STA
             AuthenticationDialog.AuthenticationDialogResult authDialogResult = null;
-            Thread t = new Thread(() => {
+            Thread dialogThread = new Thread(() => {
                 AuthenticationDialog authDialog = new AuthenticationDialog(proxyName, XmlHttpRequest.StringsResources, username, password);
                 authDialog.ShowDialog();
                 authDialogResult = authDialog.getResults();
                 authDialog.Dispose();
             });
-            t.SetApartmentState(ApartmentState.STA);
-            t.IsBackground = true;
-            t.Start();
-            t.Join();
+            dialogThread.SetApartmentState(ApartmentState.STA);
+            dialogThread.IsBackground = true;
+            dialogThread.Start();
+            dialogThread.Join();
             return authDialogResult;
         }
 
